@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Net.Http;
+using System.Text;
 using Newtonsoft.Json;
+using ContactsImport.Enums;
+using ContactsImport.Model;
 
 namespace ContactsImport.cls
 {
@@ -9,11 +13,16 @@ namespace ContactsImport.cls
     {
         private readonly HttpClient httpClient;
         /// <summary>
-        /// The trailing '/' lets the relative paths below append straight onto this base.
+        /// The trailing '/' lets the relative paths below append straight onto this base. The
+        /// program reads it from App.config's WebSite setting.
         /// </summary>
-        private readonly string WebSite = @"https://www.contacts-service.example/WebService/General/";
-        public ApiService()
+        private readonly string WebSite;
+        public ApiService() : this(ConfigurationManager.AppSettings["WebSite"])
         {
+        }
+        public ApiService(string webSite)
+        {
+            WebSite = webSite;
             httpClient = new HttpClient
             {
                 BaseAddress = new Uri(WebSite)
@@ -72,6 +81,25 @@ namespace ContactsImport.cls
                 return new List<string>();
             }
         }
-        
+
+        /// <summary>
+        /// Posts one contact with the login's GUID and the destination group ids. Any failure
+        /// returns Failure.
+        /// </summary>
+        public ResultObject<ContactImportResultKind> ImportContact(string guid, List<string> groupIDs, DetailContact contact)
+        {
+            try
+            {
+                string body = JsonConvert.SerializeObject(new { GUID = guid, GroupIDs = groupIDs, Contact = contact });
+                Uri uri = new Uri(string.Format("{0}api/ContactImportApi", WebSite));
+                HttpResponseMessage resp = httpClient.PostAsync(uri, new StringContent(body, Encoding.UTF8, "application/json")).Result;
+                resp.EnsureSuccessStatusCode();
+                return JsonConvert.DeserializeObject<ResultObject<ContactImportResultKind>>(resp.Content.ReadAsStringAsync().Result);
+            }
+            catch
+            {
+                return new ResultObject<ContactImportResultKind> { Data = ContactImportResultKind.Failure };
+            }
+        }
     }
 }

@@ -1,4 +1,3 @@
-using ChnCharInfo;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.PeopleService.v1;
 using NPOI.HSSF.UserModel;

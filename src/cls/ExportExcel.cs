@@ -100,6 +100,8 @@ namespace ContactsImport.cls
             string _sheet = GetKeyValue("", EColumnKeyExcel.cbbSheet, Columns);
 
             bool otherAll = (GetKeyValue("", EColumnKeyExcel.cbbRemark, Columns) == "OtherAllList");
+            // With OtherAllList the remark gathers every column no box maps, as "header:value".
+            List<string> noUse = otherAll ? GetNoUseColumn(_sheet, Columns) : new List<string>();
 
             DataTable dt = ReadExcel(_sheet);
 
@@ -157,7 +159,7 @@ namespace ContactsImport.cls
                 dc._Loyalty = GetValue(dc._Loyalty, EColumnKeyExcel.cbbloyalty, row, Columns);
                 dc._IsSubscribe = GetValue(dc._IsSubscribe, EColumnKeyExcel.cbbsubscribe, row, Columns);
 
-                dc._Remark = GetValue(dc._Remark, EColumnKeyExcel.cbbRemark, row, Columns);
+                dc._Remark = otherAll ? string.Join(",", noUse.Where(x => row[x].ToString() != "").Select(x => x + ":" + row[x])) : GetValue(dc._Remark, EColumnKeyExcel.cbbRemark, row, Columns);
 
 
                 AddContact(dc);

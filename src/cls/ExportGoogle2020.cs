@@ -31,6 +31,8 @@ namespace ContactsImport.cls
         {
             this._UserID = Encryption.MD5Enprypt(userid);
             this._ExportType = DetailContact.ContactSourceType.Google;
+            // Every label InitGroup maps, after the entry for contacts in no group.
+            this.group = new Dictionary<string, bool> { { "無群組", true } };
         }
 
         /// <summary>
@@ -73,6 +75,7 @@ namespace ContactsImport.cls
                     // The key is ResourceName, because InitContact matches it against each
                     // membership's ContactGroupResourceName.
                     this.dictionary.Add(entry.ResourceName, value);
+                    this.group[value] = true;
                 }
             }
         }

@@ -89,6 +89,7 @@ namespace ContactsImport.cls
                             dc._HomeAddr = drAddr["address"].ToString().Trim();
 	                    }
 
+                        temp.Add(dc);
                         AddContact(dc);
                 }
 

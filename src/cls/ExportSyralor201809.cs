@@ -113,7 +113,7 @@ namespace ContactsImport.cls
 
             foreach (DetailContact c in ContactsList)
             {
-                var l = Helper.ContactHelper.ContactNickNameByNameCh(c._NickName, c._Name);
+                c._NickName = Helper.ContactHelper.ContactNickNameByNameCh(c._NickName, c._Name);
             }
 
             return ContactsList;
@@ -296,7 +296,7 @@ namespace ContactsImport.cls
                             {
                                 // A cell without a numeric value fails here and falls back to
                                 // parsing its text as a Republic-era date.
-                                _detail._Birthday = cell.DateCellValue.ToString("yyyy-MM-dd");
+                                _detail._Birthday = cell.DateCellValue.Value.ToString("yyyy-MM-dd");
                                 _detail._Birthday = DateTimeParser(_detail._Birthday);
                             }
                             catch
@@ -407,7 +407,7 @@ namespace ContactsImport.cls
                         {
                             try
                             {
-                                _detail._Birthday = cell.DateCellValue.ToString("yyyy-MM-dd");
+                                _detail._Birthday = cell.DateCellValue.Value.ToString("yyyy-MM-dd");
                                 _detail._Birthday = DateTimeParser(_detail._Birthday);
                             }
                             catch

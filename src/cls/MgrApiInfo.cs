@@ -68,7 +68,7 @@ namespace ContactsImport.cls
                 return "";
             }
         }
-        private string GUID { get {
+        public string GUID { get {
                 if (ImportValue.Count >= 2)
                     return ImportValue[0];
                 return "";

@@ -1,0 +1,4 @@
+namespace ContactsImport.Enums
+{
+    public enum ContactImportResultKind { Failure, Create, Update }
+}
