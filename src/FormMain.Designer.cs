@@ -169,6 +169,7 @@ namespace ContactsImport
             // 
             // clbSourceGroup
             // 
+            this.clbSourceGroup.CheckOnClick = true;
             this.clbSourceGroup.Size = new System.Drawing.Size(160, 64);
             // 
             // btnFilter
@@ -314,7 +315,6 @@ namespace ContactsImport
             this.colImage.HeaderText = "狀態";
             this.colImage.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
             this.colImage.ReadOnly = true;
-            this.colImage.DefaultCellStyle.NullValue = null;
             // 
             // colName
             // 

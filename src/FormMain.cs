@@ -63,7 +63,7 @@ namespace ContactsImport
             }
             clbSourceGroup.Items.Clear();
             foreach (var item in m_Contact.SourceGroup)
-                clbSourceGroup.Items.Add(item.Key, item.Value);
+                clbSourceGroup.SetItemChecked(clbSourceGroup.Items.Add(item.Key), item.Value);
             ShowContacts();
         }
 
@@ -170,7 +170,7 @@ namespace ContactsImport
             dgvContact.Rows.Clear();
             foreach (DetailContact dc in m_Contact.ContactList)
             {
-                int i = dgvContact.Rows.Add(m_Contact.IsSelect(dc._GUID), m_Contact.GetImportImage(dc._GUID), dc._Name, dc._NickName, dc._CellPhone, dc._Mail, dc._Birthday, dc._GUID);
+                int i = dgvContact.Rows.Add(m_Contact.IsSelect(dc._GUID), m_Contact.GetImportImage(dc._GUID) ?? Properties.Resources._null, dc._Name, dc._NickName, dc._CellPhone, dc._Mail, dc._Birthday, dc._GUID);
                 if (m_Contact.IsChangeBGColor(dc._GUID))
                     dgvContact.Rows[i].DefaultCellStyle.BackColor = Color.LightGreen;
             }
