@@ -121,6 +121,7 @@ namespace ContactsImport.Helper
                             {
                                 indicate = "";
                                 startCol = col;
+                                break;
                             }
                         }
                     }
@@ -215,6 +216,7 @@ namespace ContactsImport.Helper
                             {
                                 indicate = "";
                                 startCol = col;
+                                break;
                             }
                         }
                     }

@@ -389,14 +389,15 @@ namespace ContactsImport.cls
                         var valuetmp = v._value.Split(':');
                         if (valuetmp.Length > 1)
                         {
-                            // X-ABLABEL is tested first so that a label line is never taken as the
-                            // value. The value is always the text after the last ':'.
-                            if (v._value.Contains("X-ABLABEL"))
+                            // X-ABLABEL (written X-ABLabel) is tested first so that a label line
+                            // is never taken as the value. The value is the text after the last
+                            // ':', but a URL keeps all after the first, its own scheme included.
+                            if (v._value.ToUpper().Contains("X-ABLABEL"))
                                 Title = valuetmp[valuetmp.Length - 1].ToString();
                             else if (v._value.Contains("URL"))
                             {
                                 itemformat = "URL";
-                                itemValue = valuetmp[valuetmp.Length - 1].ToString();
+                                itemValue = v._value.Substring(v._value.IndexOf(':') + 1);
                             }
                             else if (v._value.Contains("X-ABDATE"))
                             {
