@@ -11,4 +11,4 @@ trap 'kill $!' EXIT
 sed -i "s|key=\"WebSite\" value=\"[^\"]*\"|key=\"WebSite\" value=\"http://127.0.0.1:$PORT/WebService/General/\"|" src/bin/Debug/net48/ContactsImport.exe.config
 export OUTLOOK_CONTACTS_FILE="$PWD/stubs/Outlook/contacts.json"
 export GOOGLE_PEOPLE_FILE="$PWD/stubs/PeopleService/people.json"
-MONO_IOMAP=all mono src/bin/Debug/net48/ContactsImport.exe
+LANG=${LANG:-C.UTF-8} MONO_IOMAP=all mono src/bin/Debug/net48/ContactsImport.exe
