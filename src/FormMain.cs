@@ -25,8 +25,9 @@ namespace ContactsImport
         {
             InitializeComponent();
             m_ApiInfo = apiInfo;
-            m_Member.UserID = m_ApiInfo.Member.UserID;
-            m_Member.SetConctactCount(m_ApiInfo.Member.ImportCount);
+            ImportUserInfo member = m_ApiInfo.Member;
+            m_Member.UserID = member.UserID;
+            m_Member.SetConctactCount(member.ImportCount);
             lblMember.Text = string.Format("帳號 {0}，聯絡人 {1} 筆", m_Member.UserID, m_Member.ContactCount);
             tvGroup.Nodes.Add(m_Group.GetTreeNode(m_ApiInfo.MemberGroup));
             tvGroup.ExpandAll();
