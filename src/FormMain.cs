@@ -62,6 +62,7 @@ namespace ContactsImport
             {
                 MessageBox.Show(ex.Message);
             }
+            chkSelectAll.Checked = false;
             clbSourceGroup.Items.Clear();
             foreach (var item in m_Contact.SourceGroup)
                 clbSourceGroup.SetItemChecked(clbSourceGroup.Items.Add(item.Key), item.Value);

@@ -292,24 +292,24 @@ namespace ContactsImport.cls
             switch (SortName)
             {
                 case "姓名":
-                    ContactList = ContactList.OrderBy(x => x._Name).ToList();
-                    if (IsOrderSame(SortName)) ContactList = ContactList.OrderByDescending(x => x._Name).ToList();
+                    ContactList = m_ContactList.OrderBy(x => x._Name).ToList();
+                    if (IsOrderSame(SortName)) ContactList = m_ContactList.OrderByDescending(x => x._Name).ToList();
                     break;
                 case "暱稱":
-                    ContactList = ContactList.OrderBy(x => x._NickName).ToList();
-                    if (IsOrderSame(SortName)) ContactList = ContactList.OrderByDescending(x => x._NickName).ToList();
+                    ContactList = m_ContactList.OrderBy(x => x._NickName).ToList();
+                    if (IsOrderSame(SortName)) ContactList = m_ContactList.OrderByDescending(x => x._NickName).ToList();
                     break;
                 case "手機":
-                    ContactList = ContactList.OrderBy(x => x._CellPhone).ToList();
-                    if (IsOrderSame(SortName)) ContactList = ContactList.OrderByDescending(x => x._CellPhone).ToList();
+                    ContactList = m_ContactList.OrderBy(x => x._CellPhone).ToList();
+                    if (IsOrderSame(SortName)) ContactList = m_ContactList.OrderByDescending(x => x._CellPhone).ToList();
                     break;
                 case "郵件":
-                    ContactList = ContactList.OrderBy(x => x._Mail).ToList();
-                    if (IsOrderSame(SortName)) ContactList = ContactList.OrderByDescending(x => x._Mail).ToList();
+                    ContactList = m_ContactList.OrderBy(x => x._Mail).ToList();
+                    if (IsOrderSame(SortName)) ContactList = m_ContactList.OrderByDescending(x => x._Mail).ToList();
                     break;
                 case "生日":
-                    ContactList = ContactList.OrderBy(x => x._Birthday).ToList();
-                    if (IsOrderSame(SortName)) ContactList = ContactList.OrderByDescending(x => x._Birthday).ToList();
+                    ContactList = m_ContactList.OrderBy(x => x._Birthday).ToList();
+                    if (IsOrderSame(SortName)) ContactList = m_ContactList.OrderByDescending(x => x._Birthday).ToList();
                     break;
                 default:
                     break;

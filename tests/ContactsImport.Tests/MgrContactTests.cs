@@ -125,6 +125,17 @@ namespace ContactsImport.Tests
         }
 
         [Fact]
+        public void SortWhileFilteredKeepsTheHiddenContacts()
+        {
+            m_Mgr.SourceGroup = new Dictionary<string, bool> { { "無群組", true }, { "客戶", false }, { "朋友", true } };
+            Assert.Equal(new[] { "陳美麗", "林志明" }, Shown());
+            m_Mgr.ReSortContactList("姓名");
+            Assert.Equal(new[] { "林志明", "陳美麗" }, m_Mgr.ContactList.Select(x => x._Name));
+            m_Mgr.SourceGroup["客戶"] = true;
+            Assert.Equal(new[] { "林志明", "王小明", "陳美麗" }, Shown());
+        }
+
+        [Fact]
         public void SelectionCountsEachContactOnceAndCanBeUndone()
         {
             Select(m_Wang, m_Wang, m_Chen);
