@@ -44,8 +44,7 @@ namespace ContactsImport. cls
 		//取得連絡人清單
 		public List<DetailContact> GetOutlookContacts()
 		{
-			// Any failure is logged and gives an empty list, so callers cannot tell an error from
-			// having no contacts.
+			// Any failure is logged and kept in ErrorMessage, and the contacts read so far are returned.
 			var lfe=new function.LogFilesEvent("Outlook");
 			try
 			{
@@ -64,7 +63,8 @@ namespace ContactsImport. cls
 			catch (Exception ex)
 			{
 				lfe.AddLogFile(ex.ToString());
-				return new List<DetailContact>();
+				ErrorMessage = ex.Message;
+				return ContactsList;
 			}
 		}
 
@@ -72,10 +72,10 @@ namespace ContactsImport. cls
 		//取的連絡人清單
 		private List<DetailContact> GetContacts(Microsoft.Office.Interop.Outlook.Items _Items)
 		{
-			foreach (var _Item in _Items)
+			// Contacts come first, then distribution lists, each in the folder's item order, so a
+			// list finds its members whatever their place in the folder.
+			foreach (var _Item in _Items.Cast<object>().OrderBy(x => x is DistListItem))
 			{
-				// Contacts and distribution lists are handled in the single pass, in the folder's
-				// item order.
 				if (_Item is ContactItem)
 				{
 					ContactItem item = _Item as ContactItem;
@@ -119,10 +119,8 @@ namespace ContactsImport. cls
 						if (recipient != null)
 						{
 							// A member whose EntryID is shorter than 42 characters throws here,
-							// and the whole read falls to the catch above.
+							// and the read stops at the catch above.
 							_entry = recipient.EntryID.Substring(42);
-							// Members are matched only against ContactsList as it stands now, so a
-							// list read before its contacts tags none of them.
 							var contactLocal =ContactsList.Where(x => _entry.Contains(x._EntyID)).FirstOrDefault();
 
 							if (contactLocal != null)

@@ -43,7 +43,7 @@ namespace ContactsImport.cls
         {
             foreach (var entry in contactGroups)
             {
-                if (!string.IsNullOrWhiteSpace(entry.FormattedName) && !this.dictionary.Keys.Contains(entry.FormattedName))
+                if (!string.IsNullOrWhiteSpace(entry.FormattedName) && !this.dictionary.Keys.Contains(entry.ResourceName))
                 {
                     string value = entry.Name.Trim();  //將預設系統類別轉成顯示類別
                     // "contacts" and "myContacts" both map to the same local label.
@@ -92,7 +92,7 @@ namespace ContactsImport.cls
         }
         /// <summary>
         /// AddContact is the last step inside the try. Any exception before it drops the whole
-        /// person, and the message is discarded.
+        /// person, and its message is added to ErrorMSG.
         /// </summary>
         public void InitContact(Person entry)       //查看參數 轉換成 友訊通記錄系統記錄的格式
         {
@@ -263,11 +263,13 @@ namespace ContactsImport.cls
                 #region 分類
                 List<string> strGroup = new List<string>();     //最後轉換的分類
 
-                // One label per membership. A resource name missing from the map gives null, which
-                // is joined as an empty label.
+                // One label per contact group membership; others, such as a domain membership, are
+                // passed over. A resource name missing from the map gives null, which is joined as
+                // an empty label.
                 foreach (Membership membership in entry.Memberships ?? Enumerable.Empty<Membership>())
                 {
                     System.Console.WriteLine(membership.ETag);
+                    if (membership.ContactGroupMembership == null) continue;
                     string name = this.dictionary.Where(y => y.Key == membership.ContactGroupMembership.ContactGroupResourceName).Select(y => y.Value).FirstOrDefault();
                     strGroup.Add(name);
                 }
@@ -294,7 +296,7 @@ namespace ContactsImport.cls
             }
             catch (Exception ex)
             {
-                var msg = ex.Message;
+                ErrorMSG += ex.Message + Environment.NewLine;
             }
         }
         /// <summary>

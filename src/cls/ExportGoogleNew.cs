@@ -256,7 +256,7 @@ namespace ContactsImport.cls
                     {
                         // An href not in the group map gives null and is skipped.
                         string _Tmp = this.dictionary.Where(y => y.Key == val.HRef).Select(y => y.Value).FirstOrDefault();
-                        if (_Tmp != null && _Tmp != "My Contacts")   //放入不是 預設三群組 
+                        if (_Tmp != null && _Tmp != "連絡人")   //放入不是 預設三群組 
                         {
                             if (eMan._Group == "")
                             {
@@ -275,9 +275,9 @@ namespace ContactsImport.cls
                             }
                         }
 
-                        // When the only membership maps to "My Contacts", the record gets the bare
-                        // root path.
-                        if (_Tmp == "My Contacts" && entry.GroupMembership.Count == 1)
+                        // When the only membership is the system My Contacts group, which InitGroup
+                        // maps to "連絡人", the record gets the bare root path.
+                        if (_Tmp == "連絡人" && entry.GroupMembership.Count == 1)
                         {
                             eMan._Group = "'/My Contacts'";
                         }

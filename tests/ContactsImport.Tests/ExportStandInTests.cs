@@ -24,22 +24,23 @@ namespace ContactsImport.Tests
         [Fact]
         public void Outlook_ReadsContactsAndDistributionLists()
         {
+            // The VIP list comes before its member in the folder.
             SetFile("OUTLOOK_CONTACTS_FILE", @"[
+  { ""DLName"": ""VIP"", ""Members"": [ ""A1"" ] },
   { ""EntryID"": ""A1"", ""FullName"": ""王小明"", ""NickName"": ""阿明"", ""Email1Address"": ""ming@ex.tw"", ""MobileTelephoneNumber"": ""0912-345-678"",
     ""HomeAddress"": ""台北市\r\n信義路1號"", ""Birthday"": ""1980-05-06"" },
   { ""EntryID"": ""A2"", ""FullName"": ""陳美麗"", ""MobileTelephoneNumber"": ""0922-111-222"", ""BusinessTelephoneNumber"": ""02-8765-4321"" },
-  { ""DLName"": ""客戶"", ""Members"": [ ""A1"", ""A2"" ] },
-  { ""DLName"": ""VIP"", ""Members"": [ ""A1"" ] } ]");
+  { ""DLName"": ""客戶"", ""Members"": [ ""A1"", ""A2"" ] } ]");
             var outlook = new ExportOutlook("agent");
 
             var list = outlook.GetOutlookContacts();
 
             Assert.Equal(new[]
             {
-                "A1|王小明|阿明|1980-05-06|0912-345-678|ming@ex.tw|台北市信義路1號||'/客戶';'/VIP'",
+                "A1|王小明|阿明|1980-05-06|0912-345-678|ming@ex.tw|台北市信義路1號||'/VIP';'/客戶'",
                 "A2|陳美麗|||0922-111-222|||02-8765-4321|'/客戶'",
             }, list.Select(c => Show(c._EntyID, c._Name, c._NickName, c._Birthday, c._CellPhone, c._Mail, c._HomeAddr, c._CompanyPhone, c._Group)));
-            Assert.Equal(new[] { "無群組", "客戶", "VIP" }, outlook.group.Keys);
+            Assert.Equal(new[] { "無群組", "VIP", "客戶" }, outlook.group.Keys);
         }
 
         [Fact]
@@ -49,13 +50,15 @@ namespace ContactsImport.Tests
   ""contactGroups"": [
     { ""resourceName"": ""contactGroups/myContacts"", ""name"": ""myContacts"", ""formattedName"": ""My Contacts"" },
     { ""resourceName"": ""contactGroups/friends"", ""name"": ""friends"", ""formattedName"": ""Friends"" },
+    { ""resourceName"": ""contactGroups/friends"", ""name"": ""friends"", ""formattedName"": ""Friends"" },
     { ""resourceName"": ""contactGroups/1a2b"", ""name"": "" 高爾夫球友 "", ""formattedName"": ""高爾夫球友"" },
     { ""resourceName"": ""contactGroups/x"", ""name"": ""unnamed"", ""formattedName"": """" } ],
   ""connections"": [
     { ""metadata"": { ""sources"": [ { ""id"": ""c1"" } ] }, ""names"": [ { ""displayName"": ""林大同"" } ],
       ""birthdays"": [ { ""date"": { ""year"": 1975, ""month"": 3, ""day"": 9 } } ], ""phoneNumbers"": [ { ""value"": ""+886912000111"", ""type"": ""mobile"" } ],
       ""emailAddresses"": [ { ""value"": ""datong@ex.tw"" } ],
-      ""memberships"": [ { ""contactGroupMembership"": { ""contactGroupResourceName"": ""contactGroups/friends"" } },
+      ""memberships"": [ { ""domainMembership"": { ""inViewerDomain"": true } },
+                       { ""contactGroupMembership"": { ""contactGroupResourceName"": ""contactGroups/friends"" } },
                        { ""contactGroupMembership"": { ""contactGroupResourceName"": ""contactGroups/1a2b"" } } ] },
     { ""metadata"": { ""sources"": [ { ""id"": ""c2"" } ] }, ""names"": [ { ""displayName"": ""張志豪"" } ], ""organizations"": [ { ""name"": ""大安建設"", ""title"": ""協理"" } ],
       ""phoneNumbers"": [ { ""value"": ""0933-222-333"", ""type"": ""mobile"" }, { ""value"": ""02-2700-1234"", ""type"": ""work"" } ] },
@@ -121,7 +124,8 @@ namespace ContactsImport.Tests
     ""gContact$event"": [ { ""rel"": ""anniversary"", ""gd$when"": { ""startTime"": ""2010-10-10"" } }, { ""label"": ""入會"", ""gd$when"": { ""startTime"": ""2015-01-02"" } } ],
     ""gContact$groupMembershipInfo"": [ { ""href"": ""groups/base/6"" }, { ""href"": ""groups/base/g1"" } ] },
   { ""id"": { ""$t"": ""contacts/base/c2"" }, ""title"": { ""$t"": """" },
-    ""gd$email"": [ { ""address"": ""mei@ex.tw"" } ], ""gd$phoneNumber"": [ { ""$t"": ""0922111222"" } ] } ] } }");
+    ""gd$email"": [ { ""address"": ""mei@ex.tw"" } ], ""gd$phoneNumber"": [ { ""$t"": ""0922111222"" } ],
+    ""gContact$groupMembershipInfo"": [ { ""href"": ""groups/base/6"" } ] } ] } }");
             var google = new ExportGoogleNew("agent");
 
             google.InitGroup(groups.list);
@@ -130,13 +134,13 @@ namespace ContactsImport.Tests
             Assert.Equal(2, contacts.Count);
             Assert.Equal(new[]
             {
-                "c1|王小明|阿明|1980-05-06|明日保險|經理|ming@ex.tw|m2@ex.tw|0912345678|02-2345-6789|VIP|'/My Contacts/連絡人';'/My Contacts/高爾夫球友'",
-                "c2|mei@ex.tw|||||mei@ex.tw||0922111222|||",
+                "c1|王小明|阿明|1980-05-06|明日保險|經理|ming@ex.tw|m2@ex.tw|0912345678|02-2345-6789|VIP|'/My Contacts/高爾夫球友'",
+                "c2|mei@ex.tw|||||mei@ex.tw||0922111222|||'/My Contacts'",
             }, google.GetContact.Select(c => Show(c._EntyID, c._Name, c._NickName, c._Birthday, c._CompanyName, c._Titles, c._Mail, c._Mail2, c._CellPhone, c._HomePhone, c._Remark, c._Group)));
             var first = google.GetContact[0];
             Assert.Equal(new[] { new DateTime(2010, 10, 10), new DateTime(2015, 1, 2), DateTime.MinValue }, first.GetImportDateList.Take(3));
             Assert.Equal(new[] { "週年紀念日", "入會", "" }, first.GetImportDescList.Take(3));
-            Assert.Equal(new[] { "無群組", "My Contacts", "連絡人", "高爾夫球友" }, google.group.Keys);
+            Assert.Equal(new[] { "無群組", "My Contacts", "高爾夫球友" }, google.group.Keys);
         }
     }
 }
