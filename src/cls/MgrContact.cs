@@ -323,9 +323,10 @@ namespace ContactsImport.cls
                 var lstSourse = m_SourceGroup.Where(x => x.Value).Select(x => x.Key).ToList();
                 var lstFind = new List<string>();
 
-                // Group names are stored in _Group with a trailing apostrophe. For example,
-                // "客戶'朋友'" matches both 客戶 and 朋友, and that contact's GUID is added twice.
-                lstSourse.ForEach(x => { lstFind.Add(x + "'"); });
+                // Group names are stored in _Group as the last part of a quoted path. For example,
+                // "'/客戶';'/朋友'" matches both 客戶 and 朋友, and that contact's GUID is added
+                // twice, while "'/大客戶'" does not match 客戶.
+                lstSourse.ForEach(x => { lstFind.Add("/" + x + "'"); });
 
                 List<string> lstFindGroup = m_ContactList.SelectMany(x => lstFind, (x, y) => new { x, y })
                     .Where(c => c.x._Group.Contains(c.y))
