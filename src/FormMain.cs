@@ -98,13 +98,15 @@ namespace ContactsImport
         private void mnuICloud_Click(object sender, EventArgs e)
         {
             string path = OpenFile("vCard|*.vcf");
-            if (path != null) LoadContacts(() => new ExportICloud(m_Member.UserID, path).GetContacts);
+            if (path == null) return;
+            ExportICloud icloud = new ExportICloud(m_Member.UserID, path);
+            LoadContacts(() => icloud.GetContacts, null, () => icloud.ErrorMessage);
         }
 
         private void mnuOutlook_Click(object sender, EventArgs e)
         {
             ExportOutlook outlook = new ExportOutlook(m_Member.UserID);
-            LoadContacts(outlook.GetOutlookContacts, () => outlook.group);
+            LoadContacts(outlook.GetOutlookContacts, () => outlook.group, () => outlook.ErrorMessage);
         }
 
         private void mnuGoogle_Click(object sender, EventArgs e)
@@ -130,13 +132,17 @@ namespace ContactsImport
         private void mnuChinaLife_Click(object sender, EventArgs e)
         {
             string path = OpenFile("Access|*.mdb");
-            if (path != null) LoadContacts(() => new ExportChinaLife(m_Member.UserID).GetChinalifeContacts(path));
+            if (path == null) return;
+            ExportChinaLife chinaLife = new ExportChinaLife(m_Member.UserID);
+            LoadContacts(() => chinaLife.GetChinalifeContacts(path), null, () => chinaLife.ErrorMessage);
         }
 
         private void mnuMli_Click(object sender, EventArgs e)
         {
             string path = OpenFile("Access|*.mdb");
-            if (path != null) LoadContacts(() => new ExportMli(m_Member.UserID).GetMliContacts(path));
+            if (path == null) return;
+            ExportMli mli = new ExportMli(m_Member.UserID);
+            LoadContacts(() => mli.GetMliContacts(path), null, () => mli.ErrorMessage);
         }
 
         private void mnuNanshan_Click(object sender, EventArgs e)

@@ -55,15 +55,15 @@ namespace ContactsImport.Helper
         }
 
         /// <summary>
-        /// Returns null rather than an empty list when anything throws, such as a missing file, an
-        /// absent sheet or a bad premium. The exception only goes to the console. On success,
-        /// sheet-1 contacts come first, followed by IDs found only on sheet 2.
+        /// Returns null rather than an empty list when anything throws, such as a missing file or an
+        /// absent sheet. The exception only goes to the console. On success, sheet-1 contacts come
+        /// first, followed by IDs found only on sheet 2.
         /// </summary>
         public static List<DetailContact> GetContactImport(string userID, string m_filename)
         {
             try
             {
-                using (var xlsFileStream = new FileStream(m_filename, FileMode.Open))
+                using (var xlsFileStream = new FileStream(m_filename, FileMode.Open, FileAccess.Read))
                 {
                     UserID = cls.Encryption.MD5Enprypt(userID);
                     using (ExcelPackage excel = new ExcelPackage(xlsFileStream))
@@ -259,9 +259,8 @@ namespace ContactsImport.Helper
             // contact's import date.
             if (!getTime.HasValue) return null;
             item.到期日 = getTime.Value;
-            // If CurrencyToInt yields no value, .Value throws, which aborts the whole import and
-            // makes GetContactImport return null.
-            item.保費 = range[row, startCol + 14].Text.CurrencyToInt().Value;//O	保費
+            // A blank or non-numeric premium counts as 0, and ImportConvert2CarInsurance drops it.
+            item.保費 = range[row, startCol + 14].Text.CurrencyToInt() ?? 0;//O	保費
             item.簽折 = range[row, startCol + 15].Text.ToMaxString(36).Trim().ToLower();//P	簽折
             item.佣金 = range[row, startCol + 16].Text.ToMaxString(36).Trim().ToLower();//Q	佣金
             item.業務員 = range[row, startCol + 17].Text.ToMaxString(36).Trim().ToLower();//R	業務員

@@ -42,14 +42,14 @@ namespace ContactsImport.cls
             m_list.Add(dc);
         }
         /// <summary>
-        /// FileMode.Open with default access needs write access. Any exception, including a missing
-        /// path, appends the same "file is open" message, and messages accumulate in ErrorMessage.
+        /// The file is opened for reading only. Any exception, including a missing path, appends the
+        /// same "file is open" message, and messages accumulate in ErrorMessage.
         /// </summary>
         public bool CheckFile(string _path)
         {
             try
             {
-                using (FileStream fs = new FileStream(_path, FileMode.Open))
+                using (FileStream fs = new FileStream(_path, FileMode.Open, FileAccess.Read))
                 { }
             }
             catch

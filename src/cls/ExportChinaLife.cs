@@ -24,8 +24,8 @@ namespace ContactsImport.cls
             _ExportType = DetailContact.ContactSourceType.ChinaLife;
         }
         /// <summary>
-        /// Rows with a blank IDNo are skipped. Any exception returns an empty list, but the rows
-        /// added before the failure stay in ContactsList.
+        /// Rows with a blank IDNo are skipped. Any exception returns an empty list with the reason in
+        /// ErrorMessage, but the rows added before the failure stay in ContactsList.
         /// </summary>
         public List<DetailContact> GetChinalifeContacts(string path)
         {
@@ -53,8 +53,9 @@ namespace ContactsImport.cls
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorMessage = ex.Message;
                 return new List<DetailContact>();
 
             }

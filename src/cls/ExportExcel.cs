@@ -175,9 +175,9 @@ namespace ContactsImport.cls
         /// </summary>
         private IWorkbook Getwb(FileStream fs)
         {
-            // Contains is case-sensitive and matches anywhere in the path. Any name without the
-            // lowercase ".xlsx" is opened as the older binary .xls format.
-            if (m_filename.Contains(".xlsx"))
+            // ".xlsx" in any case, anywhere in the path, opens the newer format. Any other name is
+            // opened as the older binary .xls format.
+            if (m_filename.ToLower().Contains(".xlsx"))
             {
                 return new XSSFWorkbook(fs);
             }
@@ -196,7 +196,7 @@ namespace ContactsImport.cls
             // evaluating it.
             try
             {
-                if (m_filename.Contains(".xlsx"))
+                if (m_filename.ToLower().Contains(".xlsx"))
                 {
                     return new XSSFFormulaEvaluator(book);
                 }
@@ -220,9 +220,9 @@ namespace ContactsImport.cls
             {
                 List<string> li = new List<string>();
 
-                // FileStream(path, FileMode) asks for read-write access, so this fails while
-                // another program holds the file open. The catch then returns an empty list.
-                using (FileStream fs = new FileStream(DataSource, FileMode.Open))
+                // This fails while another program holds the file open for writing. The catch then
+                // returns an empty list.
+                using (FileStream fs = new FileStream(DataSource, FileMode.Open, FileAccess.Read))
                 {
 
                     IWorkbook wb = Getwb(fs);
@@ -255,7 +255,7 @@ namespace ContactsImport.cls
             List<string> li = new List<string>();
             try
             {
-                using (FileStream fs = new FileStream(m_filename, FileMode.Open))
+                using (FileStream fs = new FileStream(m_filename, FileMode.Open, FileAccess.Read))
                 {
 
                     IWorkbook wb = Getwb(fs);
@@ -268,12 +268,12 @@ namespace ContactsImport.cls
                     for (int j = headerRow.FirstCellNum; j < cellCount; j++)
                     {
                         ICell cell = headerRow.GetCell(j);
-                        if (cell != null && !string.IsNullOrEmpty(cell.StringCellValue.Trim()))
+                        if (cell != null && !string.IsNullOrEmpty(cell.ToString().Trim()))
                         {
                             // Names are lowercased and trimmed the same way as the DataTable
                             // columns in ReadExcel, so a name picked from this list can index
                             // those rows.
-                            li.Add(headerRow.GetCell(j).StringCellValue.Trim().ToLower());
+                            li.Add(headerRow.GetCell(j).ToString().Trim().ToLower());
                         }
                     }
                 }
@@ -314,7 +314,7 @@ namespace ContactsImport.cls
         {
             // Unlike ReadSheetName and ReadColumn, this method does not catch exceptions, so they
             // reach GetContactList's caller.
-            using (FileStream fs = new FileStream(m_filename, FileMode.Open))
+            using (FileStream fs = new FileStream(m_filename, FileMode.Open, FileAccess.Read))
             {
 
                 IWorkbook wb = Getwb(fs);
@@ -331,9 +331,9 @@ namespace ContactsImport.cls
                 for (int j = headerRow.FirstCellNum; j < cellCount; j++)
                 {
                     ICell cell = headerRow.GetCell(j);
-                    if (cell != null && !string.IsNullOrEmpty(cell.StringCellValue.Trim()))
+                    if (cell != null && !string.IsNullOrEmpty(cell.ToString().Trim()))
                     {
-                        table.Columns.Add(new DataColumn(headerRow.GetCell(j).StringCellValue.Trim().ToLower()));
+                        table.Columns.Add(new DataColumn(headerRow.GetCell(j).ToString().Trim().ToLower()));
                     }
                     else
                         table.Columns.Add(string.Format("temp_col_{0}", j));

@@ -201,12 +201,12 @@ namespace ContactsImport.cls
                     }
                     
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    ErrorMessage = ex.Message;
                 }
-                // If the file cannot be opened, the outer catch returns whatever ContactsList
-                // already held, which is empty on the first call.
+                // If the file cannot be opened, the outer catch keeps the reason in ErrorMessage and
+                // returns whatever ContactsList already held, which is empty on the first call.
                 return ContactsList;
             }
         }
@@ -301,7 +301,7 @@ namespace ContactsImport.cls
                         case "NOTE":
                             // NOTE keeps the whole rest of the line, so "NOTE:a:b" gives "a:b".
                             // The other cases keep only item[1].
-                            note = strText.Replace("NOTE:", "");
+                            note = strText.Substring(item[0].Length + 1);
                             return;
                         case "TITLE":
                             Title = item[1];
@@ -316,7 +316,8 @@ namespace ContactsImport.cls
                     }
                 }
 
-                item = strText.Split(';');
+                // The name ends at the first ';' or, for a line without parameters, at the ':'.
+                item = strText.Split(';', ':');
                 if (item.Length > 0)
                 {
                     switch (item[0].ToUpper())

@@ -66,9 +66,9 @@ namespace ContactsImport.cls
                         }
                         else
                         {
-                            // A non-numeric sex value throws here, and the catch below then
-                            // returns an empty list for the whole import.
-                            dc._Gender = int.Parse(dr["sex"].ToString().Trim());
+                            // A non-numeric sex value leaves the gender unset.
+                            int.TryParse(dr["sex"].ToString().Trim(), out int sex);
+                            dc._Gender = sex;
                         }
                         dc._Name = dr["name"].ToString().Trim();
                         dc._Birthday = clsVC.GetDateByString(dr["birth_date"].ToString().Trim());
@@ -95,8 +95,9 @@ namespace ContactsImport.cls
 
                 return ContactsList;
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorMessage = ex.Message;
                 return new List<DetailContact>();
             }
         }

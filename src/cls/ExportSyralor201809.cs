@@ -39,7 +39,7 @@ namespace ContactsImport.cls
             };
             // FileMode.Open requires the file to exist. The stream stays open until every tab has
             // been parsed.
-            using (System.IO.FileStream i = new System.IO.FileStream(m_filename, System.IO.FileMode.Open))
+            using (System.IO.FileStream i = new System.IO.FileStream(m_filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 IWorkbook wb = Getwb(i);
                 List<string> tabnames = GetSheets(wb);
@@ -687,16 +687,15 @@ namespace ContactsImport.cls
 
                     if (string.IsNullOrWhiteSpace(value) && !IsSerach)
                     {
-                        NullCell = m;
+                        NullCell++;
                         continue;
                     }
 
                     IsSerach = true;
 
-                    // NullCell holds the index of the last leading blank cell, not a count, and
-                    // ContactField is 1, so the insured ID is expected one cell past it. With no
-                    // leading blanks the first cell (trade date) is passed over and the ID is read
-                    // from the second, and a blank trade date gives the same result.
+                    // NullCell counts the leading blank cells and ContactField is 1, so the
+                    // insured ID is expected one cell past the first non-blank cell (trade date),
+                    // which is passed over.
                     if (((m - row.FirstCellNum) == (NullCell + ContactField)) && item == null)
                     {
                         item = new Models.CarInsurance
@@ -812,12 +811,17 @@ namespace ContactsImport.cls
                         _detail._Name = value;
                         break;
                     case 4:
-                        // A row claims slot 5 only while that slot's date is unset. Y lives for
-                        // one row, so that row's type, premium and term land in the same slot.
-                        // When slot 5 already holds a date, the row's policy is not stored.
+                        // A row claims slot 5 while that slot's date is unset, and slot 6 after
+                        // it. Y lives for one row, so that row's type, premium and term land in
+                        // the same slot. When both slots hold a date, the row's policy is not
+                        // stored.
                         if (Y == 0 && 0 == _detail._ImportDate5.CompareTo(DateTime.MinValue))
                         {
                             Y = 5;
+                        }
+                        else if (Y == 0 && 0 == _detail._ImportDate6.CompareTo(DateTime.MinValue))
+                        {
+                            Y = 6;
                         }
 
                         switch (Y)
@@ -1018,9 +1022,9 @@ namespace ContactsImport.cls
         #region NPOI
         private IWorkbook Getwb(System.IO.FileStream fs)
         {
-            // The format is chosen by a case-sensitive ".xlsx" anywhere in the path. Everything
-            // else, including ".XLSX", is opened with HSSFWorkbook.
-            if (m_filename.Contains(".xlsx"))
+            // The format is chosen by ".xlsx", in any case, anywhere in the path. Everything else is
+            // opened with HSSFWorkbook.
+            if (m_filename.ToLower().Contains(".xlsx"))
                 return new XSSFWorkbook(fs);
             else
                 return new HSSFWorkbook(fs);

@@ -52,8 +52,8 @@ namespace ContactsImport.Tests
             string path = Temp(ext);
             IWorkbook wb = ext == ".xlsx" ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
             Fill(wb.CreateSheet("名單"),
-                new object[] { "姓名", " Mobile ", "郵件", "生日", "性別", "備忘", "職業" },
-                new object[] { "王小明", 912345678d, "ming@ex.tw", "1980/05/06", "男", "VIP", null },
+                new object[] { "姓名", " Mobile ", "郵件", "生日", "性別", "備忘", "職業", 2024d },
+                new object[] { "王小明", 912345678d, "ming@ex.tw", "1980/05/06", "男", "VIP", null, "甲" },
                 new object[] { "陳美麗", "+886 922-111-222", "mei@ex.tw", "69/05/03", "女", "老客戶", "教師" });
             Save(wb, path);
             return new ExportExcel("agent", path);
@@ -80,7 +80,7 @@ namespace ContactsImport.Tests
 
             Assert.Equal("", excel.IsInitFile);
             Assert.Equal(new[] { "名單" }, excel.GetSheets);
-            Assert.Equal(new[] { "", "姓名", "mobile", "郵件", "生日", "性別", "備忘", "職業" }, excel.GetColumn("名單"));
+            Assert.Equal(new[] { "", "姓名", "mobile", "郵件", "生日", "性別", "備忘", "職業", "2024" }, excel.GetColumn("名單"));
             var list = excel.GetContactList(Columns(Mapped.Concat(new[] { "cbbRemark", "備忘", "cbbImportDate1", "生日", "cbbImportDesc1", "職業" }).ToArray()));
 
             Assert.Equal(new[]
@@ -96,7 +96,7 @@ namespace ContactsImport.Tests
         {
             var list = ExcelFile(".xlsx").GetContactList(Columns(Mapped.Concat(new[] { "cbbRemark", "OtherAllList" }).ToArray()));
 
-            Assert.Equal(new[] { "備忘:VIP", "備忘:老客戶,職業:教師" }, list.Select(c => c._Remark));
+            Assert.Equal(new[] { "備忘:VIP,2024:甲", "備忘:老客戶,職業:教師" }, list.Select(c => c._Remark));
         }
 
         [Theory]
@@ -128,7 +128,7 @@ namespace ContactsImport.Tests
                 "BDAY;value=date:1980-05-06", "item1.ADR;type=HOME;type=pref:;;信義路1號;台北市;;;",
                 "X-ABDATE;TYPE=OTHER:2015-01-02", "item2.X-ABDATE;type=pref:2010-10-10", "item2.X-ABLabel:_$!<Anniversary>!$_", "item3.URL;type=pref:http://ming.ex.tw",
                 "NOTE:VIP:A", "END:VCARD",
-                "BEGIN:VCARD", "VERSION:3.0", "N:Lin;Alice;;;", "TEL;type=WORK;type=VOICE:02-8765-4321", "END:VCARD"), Encoding.UTF8);
+                "BEGIN:VCARD", "VERSION:3.0", "N:Lin;Alice;;;", "TEL;type=WORK;type=VOICE:02-8765-4321", "EMAIL:alice@ex.tw", "BDAY:1990-01-02", "END:VCARD"), Encoding.UTF8);
 
             var list = new ExportICloud("agent", path).GetContacts;
 
@@ -139,7 +139,7 @@ namespace ContactsImport.Tests
             Assert.Equal(new[] { new DateTime(2015, 1, 2), new DateTime(2010, 10, 10), DateTime.MinValue }, c.GetImportDateList.Take(3));
             Assert.Equal(new[] { "其它", "週年紀念日", "" }, c.GetImportDescList.Take(3));
             // With no number left over, the work phone stands in as the cell phone.
-            Assert.Equal("LinAlice|02-8765-4321|02-8765-4321", Show(list[1]._Name, list[1]._CompanyPhone, list[1]._CellPhone));
+            Assert.Equal("LinAlice|02-8765-4321|02-8765-4321|alice@ex.tw|1990-01-02", Show(list[1]._Name, list[1]._CompanyPhone, list[1]._CellPhone, list[1]._Mail, list[1]._Birthday));
         }
 
         static readonly int[] NanshanWidths = { 38, 30, 8, 1, 47, 47, 105, 5, 100, 14, 3, 20, 20, 20, 10, 40, 53, 48, 8, 3, 105, 15, 21, 93, 9, 9, 16, 50, 8, 40, 8, 50, 50, 1, 100 };
@@ -213,21 +213,25 @@ namespace ContactsImport.Tests
                 Car.Concat(new[] { "車牌", "保費", "保期" }).ToArray(),
                 new object[] { "112/01/01", "A1001", "王小明", "A1001", "王小明", "強制險", "AB-1234", "3000", "112/01/01~113/01/01" },
                 new object[] { "112/01/01", "A1001", "王小明", "A1001", "王小明", "任意險", "AB-1234", "1500", "112/01/01~113/01/01" },
-                new object[] { "112/02/01", "C3001", "林志明", "C3001", "林志明", "強制險", "CD-5678", "2000", "112/02/01~113/02/01" });
+                new object[] { "", "112/02/01", "C3001", "林志明", "C3001", "林志明", "強制險", "CD-5678", "2000", "112/02/01~113/02/01" });
             Fill(wb.CreateSheet("傷害險"),
                 Car.Concat(new[] { "保費", "保期" }).ToArray(),
-                new object[] { "112/03/01", "B2001", "陳美麗", "B2001", "陳美麗", "傷害險", "800", "112/03/01~113/03/01" });
+                new object[] { "112/03/01", "B2001", "陳美麗", "B2001", "陳美麗", "傷害險", "800", "112/03/01~113/03/01" },
+                new object[] { "112/04/01", "B2001", "陳美麗", "B2001", "陳美麗", "意外險", "600", "112/04/01~113/04/01" });
             Save(wb, path);
 
-            var list = new ExportSyralor201809("agent").GetSyralorContacts(path);
+            List<DetailContact> list;
+            // Another program holding the file open for reading does not stop the import.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                list = new ExportSyralor201809("agent").GetSyralorContacts(path);
 
             Assert.Equal(new[]
             {
-                "A1001|王小明|小明|1|1980-05-06|02-23456789|0912-345-678|台北市信義路1號|台中市中港路3號|ming@ex.tw|2024-01-01|車牌(AB-1234)，保費(4500)元|0001-01-01|",
-                "B2001|陳美麗|美麗|2|1980-05-03|02-87654321|0922-111-222|新北市板橋路2號||mei@ex.tw|0001-01-01||2024-03-01|(傷害險)，保費(800)元",
-                "C3001|林志明|志明|0|||||||2024-02-01|車牌(CD-5678)，保費(2000)元|0001-01-01|",
+                "A1001|王小明|小明|1|1980-05-06|02-23456789|0912-345-678|台北市信義路1號|台中市中港路3號|ming@ex.tw|2024-01-01|車牌(AB-1234)，保費(4500)元|0001-01-01||0001-01-01|",
+                "B2001|陳美麗|美麗|2|1980-05-03|02-87654321|0922-111-222|新北市板橋路2號||mei@ex.tw|0001-01-01||2024-03-01|(傷害險)，保費(800)元|2024-04-01|(意外險)，保費(600)元",
+                "C3001|林志明|志明|0|||||||2024-02-01|車牌(CD-5678)，保費(2000)元|0001-01-01||0001-01-01|",
             }, list.Select(c => Show(c._EntyID, c._Name, c._NickName, c._Gender, c._Birthday, c._HomePhone, c._CellPhone, c._HomeAddr, c._CompanyAddr, c._Mail,
-                D(c._ImportDate1), c._ImportRemark1, D(c._ImportDate5), c._ImportRemark5)));
+                D(c._ImportDate1), c._ImportRemark1, D(c._ImportDate5), c._ImportRemark5, D(c._ImportDate6), c._ImportRemark6)));
         }
 
         [Fact]
@@ -267,6 +271,7 @@ namespace ContactsImport.Tests
                 Put(policies, 3, Policy("A1001", "王小明", "車險", "abc-1234", "113/05/01", "800"));
                 Put(policies, 4, Policy("B2001", "陳美麗", "意外險", "", "113/06/01", "500"));
                 Put(policies, 5, Policy("B2001", "陳美麗", "火險", "", "113/07/01", "900"));
+                Put(policies, 7, Policy("B2001", "陳美麗", "車險", "def-5", "113/09/01", ""));
                 // A note beyond the headed columns leaves blank header cells that must not move the start.
                 Put(policies, 6, Policy("C3001", "林志明", "車險", "xyz-9", "113/08/01", "1000").Concat(new[] { "", "續保" }).ToArray());
                 p.Save();
@@ -284,6 +289,18 @@ namespace ContactsImport.Tests
             }, list.Select(c => Show(c._EntyID, c._Name, c._Birthday, c._CellPhone, c._HomePhone, c._HomeAddr,
                 D(c._ImportDate1), c._ImportRemark1, D(c._ImportDate5), c._ImportRemark5)));
             Assert.All(list, c => Assert.Equal(Encryption.MD5Enprypt("agent") + "|'/台灣人壽';|13", Show(c._UserID, c._Group, c._SourceType)));
+        }
+
+        [Fact]
+        public void ChinaLifeAndMli_UnreadableDatabaseGivesErrorMessage()
+        {
+            var chinaLife = new ExportChinaLife("agent");
+            var mli = new ExportMli("agent");
+
+            Assert.Empty(chinaLife.GetChinalifeContacts(Temp(".mdb")));
+            Assert.Empty(mli.GetMliContacts(Temp(".mdb")));
+            Assert.NotEmpty(chinaLife.ErrorMessage);
+            Assert.NotEmpty(mli.ErrorMessage);
         }
 
         [Fact]
