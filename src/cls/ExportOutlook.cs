@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Exception = System.Exception;
 
-namespace ContactsImport. cls
+namespace ContactsImport.cls
 {	
 	//Outlook不用登入
 	public class ExportOutlook : ExportBase
