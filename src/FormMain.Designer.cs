@@ -50,7 +50,7 @@ namespace ContactsImport
             this.btnNickName2EName = new System.Windows.Forms.Button();
             this.nudWord = new System.Windows.Forms.NumericUpDown();
             this.btnNickName2NameWord = new System.Windows.Forms.Button();
-            this.btnNickName2Gende = new System.Windows.Forms.Button();
+            this.btnNickName2Gender = new System.Windows.Forms.Button();
             this.btnNickName2Job = new System.Windows.Forms.Button();
             this.btnNickNameClear = new System.Windows.Forms.Button();
             this.btnImport = new System.Windows.Forms.Button();
@@ -203,7 +203,7 @@ namespace ContactsImport
             this.pnlActions.Controls.Add(this.btnNickName2EName);
             this.pnlActions.Controls.Add(this.nudWord);
             this.pnlActions.Controls.Add(this.btnNickName2NameWord);
-            this.pnlActions.Controls.Add(this.btnNickName2Gende);
+            this.pnlActions.Controls.Add(this.btnNickName2Gender);
             this.pnlActions.Controls.Add(this.btnNickName2Job);
             this.pnlActions.Controls.Add(this.btnNickNameClear);
             this.pnlActions.Controls.Add(this.btnImport);
@@ -270,11 +270,11 @@ namespace ContactsImport
             this.btnNickName2NameWord.Text = "暱稱=名字末字";
             this.btnNickName2NameWord.Click += new System.EventHandler(this.btnNickName_Click);
             // 
-            // btnNickName2Gende
+            // btnNickName2Gender
             // 
-            this.btnNickName2Gende.AutoSize = true;
-            this.btnNickName2Gende.Text = "暱稱=姓+先生/小姐";
-            this.btnNickName2Gende.Click += new System.EventHandler(this.btnNickName_Click);
+            this.btnNickName2Gender.AutoSize = true;
+            this.btnNickName2Gender.Text = "暱稱=姓+先生/小姐";
+            this.btnNickName2Gender.Click += new System.EventHandler(this.btnNickName_Click);
             // 
             // btnNickName2Job
             // 
@@ -404,7 +404,7 @@ namespace ContactsImport
         private System.Windows.Forms.Button btnNickName2EName;
         private System.Windows.Forms.NumericUpDown nudWord;
         private System.Windows.Forms.Button btnNickName2NameWord;
-        private System.Windows.Forms.Button btnNickName2Gende;
+        private System.Windows.Forms.Button btnNickName2Gender;
         private System.Windows.Forms.Button btnNickName2Job;
         private System.Windows.Forms.Button btnNickNameClear;
         private System.Windows.Forms.Button btnImport;

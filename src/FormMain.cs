@@ -27,7 +27,7 @@ namespace ContactsImport
             m_ApiInfo = apiInfo;
             ImportUserInfo member = m_ApiInfo.Member;
             m_Member.UserID = member.UserID;
-            m_Member.SetConctactCount(member.ImportCount);
+            m_Member.SetContactCount(member.ImportCount);
             lblMember.Text = string.Format("帳號 {0}，聯絡人 {1} 筆", m_Member.UserID, m_Member.ContactCount);
             tvGroup.Nodes.Add(m_Group.GetTreeNode(m_ApiInfo.MemberGroup));
             tvGroup.ExpandAll();
@@ -190,7 +190,7 @@ namespace ContactsImport
             m_Contact.FilterType = (MgrContact.Filter)cbbFilterType.SelectedIndex;
             m_Contact.FilterStr = txtFilter.Text;
             m_Contact.FilterSelect = cbbFilterSelect.SelectedIndex;
-            m_Contact.FilterStatus = (MgrContact.eStauts)cbbFilterStatus.SelectedIndex;
+            m_Contact.FilterStatus = (MgrContact.eStatus)cbbFilterStatus.SelectedIndex;
             for (int i = 0; i < clbSourceGroup.Items.Count; i++)
                 m_Contact.SourceGroup[(string)clbSourceGroup.Items[i]] = clbSourceGroup.GetItemChecked(i);
             ShowContacts();
@@ -234,7 +234,7 @@ namespace ContactsImport
 
         private void btnSetGender_Click(object sender, EventArgs e)
         {
-            m_Contact.SetGende(cbbGender.SelectedIndex);
+            m_Contact.SetGender(cbbGender.SelectedIndex);
             ShowRows();
         }
 
@@ -248,7 +248,7 @@ namespace ContactsImport
             if (sender == btnNickName2Name) m_Contact.SetNickName2Name();
             if (sender == btnNickName2EName) m_Contact.SetNickName2EName();
             if (sender == btnNickName2NameWord) m_Contact.SetNickName2NameWord((int)nudWord.Value);
-            if (sender == btnNickName2Gende) m_Contact.SetNickName2Gende();
+            if (sender == btnNickName2Gender) m_Contact.SetNickName2Gender();
             if (sender == btnNickName2Job) m_Contact.SetNickName2Job();
             if (sender == btnNickNameClear) m_Contact.SetNickNameClear();
             ShowRows();
@@ -266,7 +266,7 @@ namespace ContactsImport
                 m_Contact.SetImportResult(dc._GUID, service.ImportContact(m_ApiInfo.GUID, groups, dc));
             ShowRows();
             MessageBox.Show(string.Format("新增 {0} 筆，更新 {1} 筆，失敗 {2} 筆",
-                m_Contact.GetImportCount(MgrContact.eStauts.Add), m_Contact.GetImportCount(MgrContact.eStauts.Update), m_Contact.GetImportCount(MgrContact.eStauts.Error)));
+                m_Contact.GetImportCount(MgrContact.eStatus.Add), m_Contact.GetImportCount(MgrContact.eStatus.Update), m_Contact.GetImportCount(MgrContact.eStatus.Error)));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ContactsImport.Helper
         /// the latest caller's value.
         /// </summary>
         private static string UserID { get; set; }
-        public class TaiwanLifeContactSheep1
+        public class TaiwanLifeContactSheet1
         {
             public string 姓名 { get; set; }
             public string 身分 { get; set; }
@@ -31,7 +31,7 @@ namespace ContactsImport.Helper
             public string 行動電話 { get; set; }
             public string 帳戶資料 { get; set; }
         }
-        public class TaiwanLifeContactSheep2
+        public class TaiwanLifeContactSheet2
         {
             public string 保單號碼 { get; set; }
             public string 保批單號 { get; set; }
@@ -65,14 +65,14 @@ namespace ContactsImport.Helper
             {
                 using (var xlsFileStream = new FileStream(m_filename, FileMode.Open, FileAccess.Read))
                 {
-                    UserID = cls.Encryption.MD5Enprypt(userID);
+                    UserID = cls.Encryption.MD5Encrypt(userID);
                     using (ExcelPackage excel = new ExcelPackage(xlsFileStream))
                     {
-                        var sheep1 = excel.Workbook.Worksheets[1];
-                        List<DetailContact> Excel1 = ExcelWorksheet1(sheep1);
+                        var sheet1 = excel.Workbook.Worksheets[1];
+                        List<DetailContact> Excel1 = ExcelWorksheet1(sheet1);
 
-                        var sheep2 = excel.Workbook.Worksheets[2];
-                        List<Models.CarInsurance> Excel2 = ExcelWorksheet2(sheep2);
+                        var sheet2 = excel.Workbook.Worksheets[2];
+                        List<Models.CarInsurance> Excel2 = ExcelWorksheet2(sheet2);
 
                         return Convert2DetailContact(Excel1, Excel2);
                     }
@@ -104,7 +104,7 @@ namespace ContactsImport.Helper
             // after it every non-blank row is data. If no such cell is found, the result is empty.
             string indicate = "姓名";
 
-            List<TaiwanLifeContactSheep1> Details = new List<TaiwanLifeContactSheep1>();
+            List<TaiwanLifeContactSheet1> Details = new List<TaiwanLifeContactSheet1>();
             for (int row = startRow; row <= endRow; row++)
             {
                 ExcelRange range = sheet.Cells[row, startColumn, row, endColumn];
@@ -127,7 +127,7 @@ namespace ContactsImport.Helper
                     }
                     else
                     {
-                        TaiwanLifeContactSheep1 item = ImportConvertSheet1(row, range, startCol);
+                        TaiwanLifeContactSheet1 item = ImportConvertSheet1(row, range, startCol);
                         Details.Add(item);
                     }
                 }
@@ -138,11 +138,11 @@ namespace ContactsImport.Helper
         /// Rows sharing an ID collapse into one contact, and a later row's values overwrite the
         /// earlier ones. Only the cell phone is normalised; the home phone is kept as read.
         /// </summary>
-        private static List<DetailContact> ConvertToDetailContact(List<TaiwanLifeContactSheep1> details)
+        private static List<DetailContact> ConvertToDetailContact(List<TaiwanLifeContactSheet1> details)
         {
             List<DetailContact> contacts = new List<DetailContact>();
 
-            foreach (TaiwanLifeContactSheep1 item in details)
+            foreach (TaiwanLifeContactSheet1 item in details)
             {
                 DetailContact contact = GetContact(item.身分證字號, ref contacts);
 
@@ -156,12 +156,12 @@ namespace ContactsImport.Helper
             return contacts;
         }
 
-        private static TaiwanLifeContactSheep1 ImportConvertSheet1(int row, ExcelRange range, int startCol = 1)
+        private static TaiwanLifeContactSheet1 ImportConvertSheet1(int row, ExcelRange range, int startCol = 1)
         {
             // Fields sit at fixed offsets from the header column (0 for name through 7 for
             // account), so the export's column order must stay the same. Lowercasing the ID keeps
             // it matching the sheet-2 insured ID.
-            return new TaiwanLifeContactSheep1
+            return new TaiwanLifeContactSheet1
             {
                 姓名 = range[row, startCol + 0].Text.ToMaxString(36).Trim().ToLower(),
                 身分 = range[row, startCol + 1].Text.ToMaxString(36).Trim().ToLower(),
@@ -201,7 +201,7 @@ namespace ContactsImport.Helper
             int startCol = 1;
             string indicate = "保單號碼";
 
-            List<TaiwanLifeContactSheep2> Details = new List<TaiwanLifeContactSheep2>();
+            List<TaiwanLifeContactSheet2> Details = new List<TaiwanLifeContactSheet2>();
             for (int row = startRow; row <= endRow; row++)
             {
                 ExcelRange range = sheet.Cells[row, startColumn, row, endColumn];
@@ -222,7 +222,7 @@ namespace ContactsImport.Helper
                     }
                     else
                     {
-                        TaiwanLifeContactSheep2 item = ImportConvertSheet2(row, range, startCol);
+                        TaiwanLifeContactSheet2 item = ImportConvertSheet2(row, range, startCol);
                         // Rows that ImportConvertSheet2 rejects are dropped without notice.
                         if (item != null)
                         {
@@ -233,9 +233,9 @@ namespace ContactsImport.Helper
             }
             return ImportConvert2CarInsurance(Details);
         }
-        private static TaiwanLifeContactSheep2 ImportConvertSheet2(int row, ExcelRange range, int startCol = 1)
+        private static TaiwanLifeContactSheet2 ImportConvertSheet2(int row, ExcelRange range, int startCol = 1)
         {
-            TaiwanLifeContactSheep2 item = new TaiwanLifeContactSheep2
+            TaiwanLifeContactSheet2 item = new TaiwanLifeContactSheet2
             {
                 保單號碼 = range[row, startCol + 0].Text.ToMaxString(36).Trim().ToLower(),//A	保單號碼
                 保批單號 = range[row, startCol + 1].Text.ToMaxString(36).Trim().ToLower(),//B	保批單號
@@ -268,7 +268,7 @@ namespace ContactsImport.Helper
             return item;
         }
 
-        private static List<Models.CarInsurance> ImportConvert2CarInsurance(List<TaiwanLifeContactSheep2> items)
+        private static List<Models.CarInsurance> ImportConvert2CarInsurance(List<TaiwanLifeContactSheet2> items)
         {
             // Keeps only policies whose premium is above zero and whose type is not 火險.
             List<Models.CarInsurance> Details = items.Select(x => { return new Models.CarInsurance { 保期 = x.到期日, 被保人姓名 = x.被保人姓名, 被保人身分證號 = x.被保人代號, 險種別 = x.險種, 車牌 = x.牌照號碼, 保費 = x.保費 }; }).Where(x => { return x.保費 > 0 && x.險種別 != "火險"; }).ToList();

@@ -19,7 +19,7 @@ namespace ContactsImport.cls
         /// <summary>
         /// Lower-case hex MD5 of the UTF-8 text.
         /// </summary>
-        public static string MD5Enprypt(string text)
+        public static string MD5Encrypt(string text)
         {
             using (MD5 md5 = MD5.Create())
             {

@@ -20,7 +20,7 @@ namespace ContactsImport.cls
                       "Persist Security Info=False; Data Source={0}; Jet OLEDB:Database Password=<DATABASE_PASSWORD>";
         public ExportChinaLife(string userid)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             _ExportType = DetailContact.ContactSourceType.ChinaLife;
         }
         /// <summary>

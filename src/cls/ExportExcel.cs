@@ -16,7 +16,7 @@ namespace ContactsImport.cls
 
         public ExportExcel(string userid, string filename)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             _ExportType = DetailContact.ContactSourceType.Excel;
             m_filename = filename;
         }
@@ -77,10 +77,10 @@ namespace ContactsImport.cls
         public bool IsColumnRepeat(string sheetname)
         {
             List<string> li = GetColumn(sheetname);
-            List<string> fileredLi = li.Distinct().ToList();
+            List<string> filteredLi = li.Distinct().ToList();
 
             //檢查是否重複?
-            if (fileredLi.Count != li.Count)
+            if (filteredLi.Count != li.Count)
             {
                 return true;
             }

@@ -24,12 +24,12 @@ namespace ContactsImport.cls
         private Dictionary<string, string> dictionary = new Dictionary<string, string>();
 
         /// <summary>
-        /// The user id is stored only after passing through Encryption.MD5Enprypt. Every record
+        /// The user id is stored only after passing through Encryption.MD5Encrypt. Every record
         /// from this class is tagged with the Google source type.
         /// </summary>
         public ExportGoogle2020(string userid)
         {
-            this._UserID = Encryption.MD5Enprypt(userid);
+            this._UserID = Encryption.MD5Encrypt(userid);
             this._ExportType = DetailContact.ContactSourceType.Google;
             // Every label InitGroup maps, after the entry for contacts in no group.
             this.group = new Dictionary<string, bool> { { "無群組", true } };
@@ -83,9 +83,9 @@ namespace ContactsImport.cls
         /// Each person is converted on its own, so a person that throws inside the single-person
         /// overload is dropped without stopping the rest.
         /// </summary>
-        public void InitContact(List<Person> entrys)
+        public void InitContact(List<Person> entries)
         {
-            foreach (var entry in entrys)
+            foreach (var entry in entries)
             {
                 InitContact(entry);
             }

@@ -28,7 +28,7 @@ namespace ContactsImport.cls
 
         public ExportGoogleNew(string userid)
         {
-            this._UserID = Encryption.MD5Enprypt(userid);
+            this._UserID = Encryption.MD5Encrypt(userid);
             this._ExportType = DetailContact.ContactSourceType.Google;
             // Collects every group label seen by InitContact, starting with these two. All values
             // are true.

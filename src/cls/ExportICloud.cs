@@ -26,7 +26,7 @@ namespace ContactsImport.cls
         /// </summary>
         public ExportICloud(string userid,string filename)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             _ExportType = DetailContact.ContactSourceType.iCloud;
             m_filename = filename;
         }
@@ -98,7 +98,7 @@ namespace ContactsImport.cls
                 try
                 {
                     DetailContact detail = null;
-                    IClousdObj io = null;
+                    ICloudObj io = null;
                     using(StreamReader sr = new StreamReader(m_filename, System.Text.Encoding.UTF8))
                     {
                         while (sr.Peek()>=0)
@@ -111,7 +111,7 @@ namespace ContactsImport.cls
                                 // Before the first BEGIN:VCARD, io is null, so those lines throw
                                 // and the inner catch skips them.
                                 if (strLine.ToUpper() == "BEGIN:VCARD")
-                                    io = new IClousdObj();
+                                    io = new ICloudObj();
                                 else if (strLine.ToUpper() == "END:VCARD")
                                 {
                                     // This must run before the initializer below, because it is
@@ -213,7 +213,7 @@ namespace ContactsImport.cls
         /// <summary>
         /// Collects the fields of one vCard between BEGIN and END.
         /// </summary>
-        public class IClousdObj
+        public class ICloudObj
         {
             public string Name { get; set; }
             public string NickName { get; set; }
@@ -381,11 +381,11 @@ namespace ContactsImport.cls
                 List<string> items = item_value.Select(x => x._key).Distinct().ToList();
                 foreach (var itemkey in items)
                 {
-                    List<keyobj> valuearry = item_value.Where(x => x._key == itemkey).ToList();
+                    List<keyobj> valueArray = item_value.Where(x => x._key == itemkey).ToList();
                     string Title = "";
                     string itemValue = "";
                     string itemformat = "";
-                    foreach (var v in valuearry)
+                    foreach (var v in valueArray)
                     {
                         var valuetmp = v._value.Split(':');
                         if (valuetmp.Length > 1)

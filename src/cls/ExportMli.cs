@@ -17,7 +17,7 @@ namespace ContactsImport.cls
         string _connectionStr = "Provider=Microsoft.Jet.OLEDB.4.0;Persist Security Info=False; Data Source={0}; Jet OLEDB:Database Password=YOUR_DB_PASSWORD";
         public ExportMli(string userid)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             _ExportType = DetailContact.ContactSourceType.Mli;
         }
 

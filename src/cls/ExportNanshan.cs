@@ -24,7 +24,7 @@ namespace ContactsImport.cls
         string m_filepath = "";
         public ExportNanshan(string userid, string filepath)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             m_filepath = filepath;
             _ExportType = DetailContact.ContactSourceType.NanShan;
         }

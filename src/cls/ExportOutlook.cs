@@ -14,7 +14,7 @@ namespace ContactsImport.cls
 		public Dictionary<string,Boolean> group;
 		public ExportOutlook(string userid)
 		{
-			_UserID = Encryption.MD5Enprypt(userid);
+			_UserID = Encryption.MD5Encrypt(userid);
 			_ExportType = DetailContact.ContactSourceType.Outlook;
 			group = new Dictionary <string,Boolean>(){{"無群組",true}};
 		}

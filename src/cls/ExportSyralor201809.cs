@@ -17,7 +17,7 @@ namespace ContactsImport.cls
         string m_filename = "";
         public ExportSyralor201809(string userid)
         {
-            _UserID = Encryption.MD5Enprypt(userid);
+            _UserID = Encryption.MD5Encrypt(userid);
             _ExportType = DetailContact.ContactSourceType.Syralor;
         }
         public List<DetailContact> GetSyralorContacts(string _path)
@@ -135,7 +135,7 @@ namespace ContactsImport.cls
             };
             DetailContact _detail = null;
             int NullCell = 0;
-            bool IsSerach = false;
+            bool IsSearch = false;
             int ContactField = 0;
             // LastCellNum is one past the last cell, hence the strict comparison.
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
@@ -157,12 +157,12 @@ namespace ContactsImport.cls
                         // Blank cells ahead of the first value are counted so that later offsets
                         // stay relative to the ID. A missing (null) cell is not counted, so
                         // missing cells ahead of the ID leave the row unread.
-                        if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                        if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                         {
                             NullCell++;
                             continue;
                         }
-                        IsSerach = true;
+                        IsSearch = true;
 
                         // The ID is the first non-blank cell and must sit directly after the
                         // counted blanks.
@@ -242,7 +242,7 @@ namespace ContactsImport.cls
             };
             DetailContact _detail = null;
             int NullCell = 0;
-            bool IsSerach = false;
+            bool IsSearch = false;
             int ContactField = 0;
 
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
@@ -257,12 +257,12 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         NullCell++;
                         continue;
                     }
-                    IsSerach = true;
+                    IsSearch = true;
 
                     if (((m - row.FirstCellNum) == (NullCell + ContactField)) && _detail == null)
                     {
@@ -357,7 +357,7 @@ namespace ContactsImport.cls
             };
             DetailContact _detail = null;
             int NullCell = 0;
-            bool IsSerach = false;
+            bool IsSearch = false;
             int ContactField = 0;
 
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
@@ -372,12 +372,12 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         NullCell++;
                         continue;
                     }
-                    IsSerach = true;
+                    IsSearch = true;
 
                     if (((m - row.FirstCellNum) == (NullCell + ContactField)) && _detail == null)
                     {
@@ -459,7 +459,7 @@ namespace ContactsImport.cls
             DetailContact _detail = null;
             int ContactField = 0;
             int Case = 1;
-            bool IsSerach = false;
+            bool IsSearch = false;
             int Y = 0;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
@@ -473,13 +473,13 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         ContactField = m;
                         continue;
                     }
 
-                    IsSerach = true;
+                    IsSearch = true;
 
                     if (((m - row.FirstCellNum) == (ContactField + Case)) && _detail == null)
                     {
@@ -672,7 +672,7 @@ namespace ContactsImport.cls
             Models.CarInsurance item = null;
             int NullCell = 0;
             int ContactField = 1;
-            bool IsSerach = false;
+            bool IsSearch = false;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
                 ICell cell = row.GetCell(m);
@@ -685,13 +685,13 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         NullCell++;
                         continue;
                     }
 
-                    IsSerach = true;
+                    IsSearch = true;
 
                     // NullCell counts the leading blank cells and ContactField is 1, so the
                     // insured ID is expected one cell past the first non-blank cell (trade date),
@@ -763,7 +763,7 @@ namespace ContactsImport.cls
             DetailContact _detail = null;
             int ContactField = 0;
             int Case = 1;
-            bool IsSerach = false;
+            bool IsSearch = false;
             int Y = 0;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
@@ -777,13 +777,13 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         ContactField++;
                         continue;
                     }
 
-                    IsSerach = true;
+                    IsSearch = true;
 
                     // ContactField counts leading blank cells and Case is 1, so the ID is one cell
                     // past them. The first non-blank cell (trade date) is passed over.
@@ -897,7 +897,7 @@ namespace ContactsImport.cls
             Models.CarInsurance item = null;
             int NullCell = 0;
             int ContactField = 1;
-            bool IsSerach = false;
+            bool IsSearch = false;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
                 ICell cell = row.GetCell(m);
@@ -910,13 +910,13 @@ namespace ContactsImport.cls
                     if (ColName.Contains(value))
                         break;
 
-                    if (string.IsNullOrWhiteSpace(value) && !IsSerach)
+                    if (string.IsNullOrWhiteSpace(value) && !IsSearch)
                     {
                         NullCell = m;
                         continue;
                     }
 
-                    IsSerach = true;
+                    IsSearch = true;
 
                     if (((m - row.FirstCellNum) == (NullCell + ContactField)) && item == null)
                     {

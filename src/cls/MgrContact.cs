@@ -19,11 +19,11 @@ namespace ContactsImport.cls
     public class MgrContact
     {
         public enum Filter { name, phone, mail, status };
-        public enum eStauts { All, Error, Add, Update , Watting };
+        public enum eStatus { All, Error, Add, Update , Watting };
         public Filter FilterType { get; set; }
         public string FilterStr{ get; set; }
-        eStauts m_FilterStatus;
-        public eStauts FilterStatus {
+        eStatus m_FilterStatus;
+        public eStatus FilterStatus {
             get { return m_FilterStatus; }
             set { if (m_FilterStatus != value) { m_FilterStatus = value; } }
         }
@@ -38,8 +38,8 @@ namespace ContactsImport.cls
         /// <summary>
         /// A GUID missing here has never been queued for import.
         /// </summary>
-        Dictionary<string, eStauts> m_ImportType;
-        Dictionary<eStauts, int> m_ImportCount;
+        Dictionary<string, eStatus> m_ImportType;
+        Dictionary<eStatus, int> m_ImportCount;
 
         /// <summary>
         /// Last column sorted ascending; empty means the next click on any column sorts ascending.
@@ -53,9 +53,9 @@ namespace ContactsImport.cls
             m_ImportList = new List<string>();
 
             m_SourceGroup = new Dictionary<string, bool>();
-            m_ImportType = new Dictionary<string, eStauts>();
+            m_ImportType = new Dictionary<string, eStatus>();
 
-            m_ImportCount = new Dictionary<eStauts, int>();
+            m_ImportCount = new Dictionary<eStatus, int>();
             // Only Add, Update and Error get counters, so GetImportCount with All or Watting
             // throws KeyNotFoundException.
             ResetImportCount();
@@ -73,9 +73,9 @@ namespace ContactsImport.cls
         public void ResetImportCount()
         {
             m_ImportCount.Clear();
-            m_ImportCount[eStauts.Add] = 0;
-            m_ImportCount[eStauts.Update] = 0;
-            m_ImportCount[eStauts.Error] = 0;
+            m_ImportCount[eStatus.Add] = 0;
+            m_ImportCount[eStatus.Update] = 0;
+            m_ImportCount[eStatus.Error] = 0;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace ContactsImport.cls
             {
                 m_ImportList = GetFilterSelect;
             }
-            if (FilterStatus != eStauts.All)
+            if (FilterStatus != eStatus.All)
             {
                 m_ImportList = GetFilterStatus;
             }
@@ -192,7 +192,7 @@ namespace ContactsImport.cls
         {
             return m_ContactList.Where(x => x._GUID == _GUID).FirstOrDefault();
         }
-        public int GetImportCount(eStauts status)
+        public int GetImportCount(eStatus status)
         {
             return m_ImportCount[status];
         }
@@ -214,17 +214,17 @@ namespace ContactsImport.cls
 
         public void SetImportResult(string _GUID, ResultObject<ContactImportResultKind> iResult)
         {
-            var status = eStauts.Error;
+            var status = eStatus.Error;
             switch (iResult.Data)
             {
                 case ContactImportResultKind.Failure:
-                    status = eStauts.Error;
+                    status = eStatus.Error;
                     break;
                 case ContactImportResultKind.Create:
-                    status = eStauts.Add;
+                    status = eStatus.Add;
                     break;
                 case ContactImportResultKind.Update:
-                    status = eStauts.Update;
+                    status = eStatus.Update;
                     break;
                 default:
                     break;
@@ -239,7 +239,7 @@ namespace ContactsImport.cls
         {
             foreach (DetailContact dtData in dcs)
             {
-                m_ImportType[dtData._GUID] = eStauts.Watting;
+                m_ImportType[dtData._GUID] = eStatus.Watting;
             }
         }
 
@@ -252,11 +252,11 @@ namespace ContactsImport.cls
             // Watting and any status without its own image fall through to the blank image.
             switch (m_ImportType[_GUID])
             {
-                case eStauts.Error:
+                case eStatus.Error:
                     return Properties.Resources._0;
-                case eStauts.Add:
+                case eStatus.Add:
                     return Properties.Resources._1;
-                case eStauts.Update:
+                case eStatus.Update:
                     return Properties.Resources._2;
                 default:
                     return Properties.Resources._null;
@@ -264,11 +264,11 @@ namespace ContactsImport.cls
         }
         public bool IsChangeBGColor(string _GUID)
         {
-            return m_ImportType.ContainsKey(_GUID) ? m_ImportType[_GUID] == eStauts.Add || m_ImportType[_GUID] == eStauts.Update : false;
+            return m_ImportType.ContainsKey(_GUID) ? m_ImportType[_GUID] == eStatus.Add || m_ImportType[_GUID] == eStatus.Update : false;
         }
         public bool IsAdd(string _GUID)
         {
-            return m_ImportType.ContainsKey(_GUID) ? m_ImportType[_GUID] == eStauts.Add  : false;
+            return m_ImportType.ContainsKey(_GUID) ? m_ImportType[_GUID] == eStatus.Add  : false;
         }
         public bool IsSelect(string _GUID)
         {
@@ -320,13 +320,13 @@ namespace ContactsImport.cls
         {
             get {
                 var lst = new List<string>();
-                var lstSourse = m_SourceGroup.Where(x => x.Value).Select(x => x.Key).ToList();
+                var lstSource = m_SourceGroup.Where(x => x.Value).Select(x => x.Key).ToList();
                 var lstFind = new List<string>();
 
                 // Group names are stored in _Group as the last part of a quoted path. For example,
                 // "'/客戶';'/朋友'" matches both 客戶 and 朋友, and that contact's GUID is added
                 // twice, while "'/大客戶'" does not match 客戶.
-                lstSourse.ForEach(x => { lstFind.Add("/" + x + "'"); });
+                lstSource.ForEach(x => { lstFind.Add("/" + x + "'"); });
 
                 List<string> lstFindGroup = m_ContactList.SelectMany(x => lstFind, (x, y) => new { x, y })
                     .Where(c => c.x._Group.Contains(c.y))
@@ -407,7 +407,7 @@ namespace ContactsImport.cls
                 return SelectContactList.Where(x => x._NickName == "").ToList();
             }
         }
-        List<DetailContact> NoGendels {
+        List<DetailContact> NoGenderls {
             get { 
                 // A _Gender of 0 means the gender is not set.
                 return SelectContactList.Where(x => x._Gender == 0).ToList(); 
@@ -454,22 +454,22 @@ namespace ContactsImport.cls
                 dcData._IsSubscribe = bSubscribe;
             }
         }
-        public void SetGende(int iGende)
+        public void SetGender(int iGender)
         {
             // 0 clears gender on every selected contact; a non-zero value only fills contacts that
             // have no gender yet.
-            if (iGende == 0)
+            if (iGender == 0)
             {
                 foreach (DetailContact dcData in SelectContactList)
                 {
-                    dcData._Gender = iGende;
+                    dcData._Gender = iGender;
                 }
             }
             else
             {
-                foreach (DetailContact dcData in NoGendels)
+                foreach (DetailContact dcData in NoGenderls)
                 {
-                    dcData._Gender = iGende;
+                    dcData._Gender = iGender;
                 }
             }
         }
@@ -485,13 +485,13 @@ namespace ContactsImport.cls
                 if (dcData._Name.Length >= iWord)
                 {
                     string strTemp = dcData._Name.Substring(dcData._Name.Length - iWord, iWord);
-                    bool bCorret = true;
+                    bool bCorrect = true;
                     for (int i= 0; i<strTemp.Length; i++)
                     {
-                        bCorret = CheckChineseString(strTemp, i);
-                        if (bCorret == false) break;
+                        bCorrect = CheckChineseString(strTemp, i);
+                        if (bCorrect == false) break;
                     }
-                    if (bCorret)
+                    if (bCorrect)
                     {
                         dcData._NickName = strTemp;
                     }
@@ -530,7 +530,7 @@ namespace ContactsImport.cls
         /// The first character is taken as the surname. For example, "王小明" with gender 1 gives
         /// "王先生", and with 2 gives "王小姐". Other values leave the nickname empty.
         /// </summary>
-        public void SetNickName2Gende()
+        public void SetNickName2Gender()
         {
             foreach (DetailContact dcData in NoNickNamels)
             {

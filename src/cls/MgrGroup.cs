@@ -50,9 +50,9 @@ namespace ContactsImport.cls
         /// <summary>
         /// Depth-first walk over descendants only; the node passed in is never itself collected.
         /// </summary>
-        List<string> GetChildTNValue(TreeNode parenetTN, List<string> ls)
+        List<string> GetChildTNValue(TreeNode parentTN, List<string> ls)
         {
-            foreach (TreeNode tn in parenetTN.Nodes)
+            foreach (TreeNode tn in parentTN.Nodes)
             {
                 if (tn.Checked) ls.Add(tn.ToolTipText);
                 GetChildTNValue(tn, ls);
@@ -63,16 +63,16 @@ namespace ContactsImport.cls
         /// <summary>
         /// A cycle in UpperID links would recurse without end.
         /// </summary>
-        TreeNode GetChildTN(TreeNode parenetTN, List<tbgroup> childLs)
+        TreeNode GetChildTN(TreeNode parentTN, List<tbgroup> childLs)
         {
             foreach (tbgroup tg in childLs)
             {
                 TreeNode tnChild = GetTN(tg);
                 List<tbgroup> subLS = GetChildGroup(tg.GroupID);
                 tnChild = GetChildTN(tnChild,subLS);
-                parenetTN.Nodes.Add(tnChild);
+                parentTN.Nodes.Add(tnChild);
             }
-            return parenetTN;
+            return parentTN;
         }
 
         List<tbgroup> GetChildGroup(string _GID)

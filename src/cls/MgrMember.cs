@@ -8,7 +8,7 @@ namespace ContactsImport.cls
         public string UserID { get; set; }
 
         public int ContactCount { get; set; }
-        public void SetConctactCount(string strValue)
+        public void SetContactCount(string strValue)
         {
             int iTemp = 0;
             // Empty or non-numeric text leaves ContactCount at 0.

@@ -88,7 +88,7 @@ namespace ContactsImport.Tests
                 "王小明|0912-345-678|ming@ex.tw|1980-05-06|1|VIP|1980-05-06|",
                 "陳美麗|0922-111-222|mei@ex.tw|1980-05-03|2|老客戶|1980-05-03|教師",
             }, list.Select(c => Show(c._Name, c._CellPhone, c._Mail, c._Birthday, c._Gender, c._Remark, D(c._ImportDate1), c._ImportRemark1)));
-            Assert.All(list, c => Assert.Equal(Encryption.MD5Enprypt("agent"), c._UserID));
+            Assert.All(list, c => Assert.Equal(Encryption.MD5Encrypt("agent"), c._UserID));
         }
 
         [Fact]
@@ -288,7 +288,7 @@ namespace ContactsImport.Tests
                 "c3001|林志明|||||2024-08-01|車牌(XYZ-9)，保費(1000)元|0001-01-01|",
             }, list.Select(c => Show(c._EntyID, c._Name, c._Birthday, c._CellPhone, c._HomePhone, c._HomeAddr,
                 D(c._ImportDate1), c._ImportRemark1, D(c._ImportDate5), c._ImportRemark5)));
-            Assert.All(list, c => Assert.Equal(Encryption.MD5Enprypt("agent") + "|'/台灣人壽';|13", Show(c._UserID, c._Group, c._SourceType)));
+            Assert.All(list, c => Assert.Equal(Encryption.MD5Encrypt("agent") + "|'/台灣人壽';|13", Show(c._UserID, c._Group, c._SourceType)));
         }
 
         [Fact]

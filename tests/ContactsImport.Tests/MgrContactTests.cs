@@ -94,9 +94,9 @@ namespace ContactsImport.Tests
         {
             m_Mgr.SetImportInit(new List<DetailContact> { m_Wang, m_Chen });
             m_Mgr.SetImportResult(m_Wang._GUID, new ResultObject<ContactImportResultKind> { Data = ContactImportResultKind.Update });
-            m_Mgr.FilterStatus = MgrContact.eStauts.Update;
+            m_Mgr.FilterStatus = MgrContact.eStatus.Update;
             Assert.Equal(new[] { "王小明" }, Shown());
-            m_Mgr.FilterStatus = MgrContact.eStauts.Watting;
+            m_Mgr.FilterStatus = MgrContact.eStatus.Watting;
             Assert.Equal(new[] { "陳美麗" }, Shown());
             Assert.NotNull(m_Mgr.GetImportImage(m_Wang._GUID));
             Assert.Null(m_Mgr.GetImportImage(m_Lin._GUID));
@@ -152,13 +152,13 @@ namespace ContactsImport.Tests
             m_Mgr.SetDataStr("公司名稱", "明日保險");
             m_Mgr.SetDataStr("認識時間", "2020-01-02");
             Assert.Throws<FormatException>(() => m_Mgr.SetDataStr("認識時間", "昨天"));
-            m_Mgr.SetGende(1);
+            m_Mgr.SetGender(1);
             m_Mgr.SetSubscribe(true);
             Assert.Equal(new[] { "明日保險", "明日保險", "" }, new[] { m_Wang, m_Chen, m_Lin }.Select(x => x._CompanyName));
             Assert.Equal(new DateTime(2020, 1, 2), m_Chen._UnderTime);
             Assert.Equal(new[] { 1, 2, 0 }, new[] { m_Wang, m_Chen, m_Lin }.Select(x => x._Gender));
             Assert.True(m_Chen._IsSubscribe && !m_Lin._IsSubscribe);
-            m_Mgr.SetGende(0);
+            m_Mgr.SetGender(0);
             Assert.Equal(0, m_Chen._Gender);
         }
 
@@ -167,7 +167,7 @@ namespace ContactsImport.Tests
         {
             Select(m_Wang, m_Chen, m_Lin);
             m_Mgr.SetNickName2Job();
-            m_Mgr.SetNickName2Gende();
+            m_Mgr.SetNickName2Gender();
             m_Mgr.SetNickName2EName();
             Assert.Equal(new[] { "王經理", "陳小姐", "Jim" }, new[] { m_Wang, m_Chen, m_Lin }.Select(x => x._NickName));
             m_Mgr.SetNickNameClear();

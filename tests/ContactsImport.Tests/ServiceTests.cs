@@ -60,7 +60,7 @@ namespace ContactsImport.Tests
             Assert.True(info.IsLogin);
             Assert.Equal("U1", info.Member.UserID);
             var member = new MgrMember();
-            member.SetConctactCount(info.Member.ImportCount);
+            member.SetContactCount(info.Member.ImportCount);
             Assert.Equal(0, member.ContactCount);
             Assert.Equal(new[] { "G1", "G2" }, info.MemberGroup.Select(x => x.GroupID));
 
@@ -93,14 +93,14 @@ namespace ContactsImport.Tests
                 mgr.SetImportInit(selected);
                 Assert.False(mgr.IsChangeBGColor(selected[0]._GUID));
                 selected.ForEach(x => mgr.SetImportResult(x._GUID, api.ImportContact(info.GUID, groups, x)));
-                Assert.Equal(round == 0 ? 2 : 0, mgr.GetImportCount(MgrContact.eStauts.Add));
-                Assert.Equal(round == 0 ? 0 : 2, mgr.GetImportCount(MgrContact.eStauts.Update));
+                Assert.Equal(round == 0 ? 2 : 0, mgr.GetImportCount(MgrContact.eStatus.Add));
+                Assert.Equal(round == 0 ? 0 : 2, mgr.GetImportCount(MgrContact.eStatus.Update));
                 Assert.True(mgr.IsChangeBGColor(selected[1]._GUID));
             }
 
             var blank = new DetailContact();
             mgr.SetImportResult(blank._GUID, api.ImportContact(info.GUID, groups, blank));
-            Assert.Equal(1, mgr.GetImportCount(MgrContact.eStauts.Error));
+            Assert.Equal(1, mgr.GetImportCount(MgrContact.eStatus.Error));
             Assert.False(mgr.IsChangeBGColor(blank._GUID));
             Assert.Equal(ContactImportResultKind.Failure, api.ImportContact("unknown", groups, mgr.ContactList[0]).Data);
             Assert.Equal("2", Login("pw+/=").Member.ImportCount);

@@ -64,7 +64,7 @@ namespace ContactsImport.Helper.EPPlus
         /// Header names come from T's public properties in GetProperties order, and the data is
         /// loaded starting on the row below.
         /// </summary>
-        private static void ListToExcel<T>(IEnumerable<T> ListA, int StarRow, DateTimeFormat format, ref ExcelWorksheet ws)
+        private static void ListToExcel<T>(IEnumerable<T> ListA, int StartRow, DateTimeFormat format, ref ExcelWorksheet ws)
         {
             var modelType = typeof(T);
             PropertyInfo[] properties = modelType.GetProperties();
@@ -72,12 +72,12 @@ namespace ContactsImport.Helper.EPPlus
 
             for (int i = 0; i < Len; i++)
             {
-                ws.Cells[StarRow, i + 1].Value = properties[i].Name;
+                ws.Cells[StartRow, i + 1].Value = properties[i].Name;
             }
 
             if (ListA.Count() > 0)
             {
-                ws.Cells[$"A{StarRow + 1}"].LoadFromCollection(ListA);
+                ws.Cells[$"A{StartRow + 1}"].LoadFromCollection(ListA);
                 if (format != DateTimeFormat.None)
                 {
                     // Date formats are chosen from the first item's runtime type and set on whole
@@ -97,7 +97,7 @@ namespace ContactsImport.Helper.EPPlus
             }
 
             string NextCol = GenerateSequence(Len);
-            string HeaderRange = $"A{StarRow}:{NextCol}{StarRow}";
+            string HeaderRange = $"A{StartRow}:{NextCol}{StartRow}";
             GenerateHeaderStyle(HeaderRange, ref ws);
         }
 
@@ -158,20 +158,20 @@ namespace ContactsImport.Helper.EPPlus
             }
         }
 
-        private static void DataTableToExcel(DataTable dt, int StarRow, bool HaveSumRow, ref ExcelWorksheet ws)
+        private static void DataTableToExcel(DataTable dt, int StartRow, bool HaveSumRow, ref ExcelWorksheet ws)
         {
             if (dt.Rows.Count > 0)
             {
                 // With zero rows nothing is loaded, yet the header style and borders are still
                 // drawn on that row.
-                ws.Cells[$"A{StarRow}"].LoadFromDataTable(dt, true);
+                ws.Cells[$"A{StartRow}"].LoadFromDataTable(dt, true);
             }
 
             string NextCol = GenerateSequence(dt.Columns.Count);
-            string HeaderRange = $"A{StarRow}:{NextCol}{StarRow}";
+            string HeaderRange = $"A{StartRow}:{NextCol}{StartRow}";
             GenerateHeaderStyle(HeaderRange, ref ws);
 
-            string ContentRange = $"A{StarRow}:{NextCol}{StarRow + dt.Rows.Count}";
+            string ContentRange = $"A{StartRow}:{NextCol}{StartRow + dt.Rows.Count}";
             ws.Cells[ContentRange].Style.Border.Top.Style = ExcelBorderStyle.Thin;
             ws.Cells[ContentRange].Style.Border.Left.Style = ExcelBorderStyle.Thin;
             ws.Cells[ContentRange].Style.Border.Right.Style = ExcelBorderStyle.Thin;
@@ -182,12 +182,12 @@ namespace ContactsImport.Helper.EPPlus
                 // Column 1 of the sum row holds the 合計 label, and every other column gets a SUM
                 // over its data rows, so those columns are expected to be numeric. For example,
                 // data on rows 5–7 gives =SUM(B5:B7) in B8.
-                int vert = StarRow + dt.Rows.Count + 1;
+                int vert = StartRow + dt.Rows.Count + 1;
                 ws.Cells[vert, 1].Value = "合計";
                 for (int i = 1; i < dt.Columns.Count; i++)
                 {
                     var GenerateHor = GenerateSequence(i + 1);
-                    var range = $"{GenerateHor}{StarRow + 1}:{GenerateHor}{StarRow + dt.Rows.Count}";
+                    var range = $"{GenerateHor}{StartRow + 1}:{GenerateHor}{StartRow + dt.Rows.Count}";
                     ws.Cells[range].Style.Numberformat.Format = "#,##0";
                     ws.Cells[vert, (i + 1)].Formula = $"=SUM({range})";
                 }
