@@ -57,8 +57,8 @@ namespace ContactsImport.cls
                 // The id and password are serialized as a JSON array, RSA-encrypted, and sent in
                 // the AccountID query parameter.
                 List<string> login = new List<string>(2) { id, pwd };
-                string logbase64 = JsonConvert.SerializeObject(login);
-                string authentication = Encryption.RSAEncrypt(logbase64);
+                string loginJson = JsonConvert.SerializeObject(login);
+                string authentication = Encryption.RSAEncrypt(loginJson);
                 Uri uri = new Uri(string.Format("{0}api/ContactImportApi?AccountID={1}", WebSite,  authentication)); ;
                 HttpResponseMessage resp = httpClient.GetAsync(uri).Result;
                 resp.EnsureSuccessStatusCode();

@@ -21,7 +21,7 @@ namespace ContactsImport.cls
 
         public string ErrorMSG = "";
 
-        private Dictionary<string, string> dictionary = new Dictionary<string, string>();
+        private Dictionary<string, string> groupNames = new Dictionary<string, string>();
 
         /// <summary>
         /// The user id is stored only after passing through Encryption.MD5Encrypt. Every record
@@ -43,7 +43,7 @@ namespace ContactsImport.cls
         {
             foreach (var entry in contactGroups)
             {
-                if (!string.IsNullOrWhiteSpace(entry.FormattedName) && !this.dictionary.Keys.Contains(entry.ResourceName))
+                if (!string.IsNullOrWhiteSpace(entry.FormattedName) && !this.groupNames.Keys.Contains(entry.ResourceName))
                 {
                     string value = entry.Name.Trim();  //將預設系統類別轉成顯示類別
                     // "contacts" and "myContacts" both map to the same local label.
@@ -74,7 +74,7 @@ namespace ContactsImport.cls
 
                     // The key is ResourceName, because InitContact matches it against each
                     // membership's ContactGroupResourceName.
-                    this.dictionary.Add(entry.ResourceName, value);
+                    this.groupNames.Add(entry.ResourceName, value);
                     this.group[value] = true;
                 }
             }
@@ -270,7 +270,7 @@ namespace ContactsImport.cls
                 {
                     System.Console.WriteLine(membership.ETag);
                     if (membership.ContactGroupMembership == null) continue;
-                    string name = this.dictionary.Where(y => y.Key == membership.ContactGroupMembership.ContactGroupResourceName).Select(y => y.Value).FirstOrDefault();
+                    string name = this.groupNames.Where(y => y.Key == membership.ContactGroupMembership.ContactGroupResourceName).Select(y => y.Value).FirstOrDefault();
                     strGroup.Add(name);
                 }
 

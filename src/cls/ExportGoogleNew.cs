@@ -24,7 +24,7 @@ namespace ContactsImport.cls
 
         public string ErrorMSG = "";
 
-        private Dictionary<string, string> dictionary = new Dictionary<string, string>();
+        private Dictionary<string, string> groupNames = new Dictionary<string, string>();
 
         public ExportGoogleNew(string userid)
         {
@@ -41,7 +41,7 @@ namespace ContactsImport.cls
         {
             foreach (var entry in ls)
             {
-                if (!string.IsNullOrWhiteSpace(entry.ID) && !this.dictionary.Keys.Contains(entry.ID))
+                if (!string.IsNullOrWhiteSpace(entry.ID) && !this.groupNames.Keys.Contains(entry.ID))
                 {
                     // "System Group: My Contacts" becomes "my contacts" for the match and maps to
                     // "連絡人". Other titles keep their text, trimmed.
@@ -67,7 +67,7 @@ namespace ContactsImport.cls
 
                     // Keyed by the full group id, which InitContact compares with each membership
                     // href.
-                    this.dictionary.Add(entry.ID, value);
+                    this.groupNames.Add(entry.ID, value);
                 }
             }
         }
@@ -255,7 +255,7 @@ namespace ContactsImport.cls
                     foreach (ValueGroup val in entry.GroupMembership)
                     {
                         // An href not in the group map gives null and is skipped.
-                        string _Tmp = this.dictionary.Where(y => y.Key == val.HRef).Select(y => y.Value).FirstOrDefault();
+                        string _Tmp = this.groupNames.Where(y => y.Key == val.HRef).Select(y => y.Value).FirstOrDefault();
                         if (_Tmp != null && _Tmp != "連絡人")   //放入不是 預設三群組 
                         {
                             if (eMan._Group == "")

@@ -89,7 +89,7 @@ namespace ContactsImport.cls
 
         /// <summary>
         /// Lengths are counted in bytes of Encoding.Default, the system ANSI code page, because the
-        /// widths in GetFilterRole are byte counts. Lines of any other byte length are dropped
+        /// widths in GetFilterRules are byte counts. Lines of any other byte length are dropped
         /// without notice.
         /// </summary>
         private List<Dictionary<string, string>> ReadFile
@@ -104,14 +104,14 @@ namespace ContactsImport.cls
                     {
                         line = sr.ReadLine();
                         List<byte> _b = Encoding.Default.GetBytes(line).ToList();
-                        // The widths in GetFilterRole add up to 1195 bytes, so on the 1196- and
+                        // The widths in GetFilterRules add up to 1195 bytes, so on the 1196- and
                         // 1205-byte lines the trailing bytes are never read.
                         if (_b.Count == 1195 || _b.Count == 1196 || _b.Count == 1205)
                         {
                             li.Add(_b);
                         }
                     }
-                    return Filter1(li);
+                    return SplitFields(li);
                 }
 
             }
@@ -121,10 +121,10 @@ namespace ContactsImport.cls
         /// Fields are cut by byte offset in list order. A disabled rule still advances the offset,
         /// so deleting a rule instead of disabling it shifts every later field.
         /// </summary>
-        private List<Dictionary<string, string>> Filter1(List<List<byte>> strByteList)
+        private List<Dictionary<string, string>> SplitFields(List<List<byte>> strByteList)
         {
-            List<FilterRule> li = GetFilterRole;
-            List<Dictionary<string, string>> liMess = new List<Dictionary<string, string>>();
+            List<FilterRule> li = GetFilterRules;
+            List<Dictionary<string, string>> records = new List<Dictionary<string, string>>();
             foreach(var it in strByteList)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -142,12 +142,12 @@ namespace ContactsImport.cls
                     }
                     skip += liItem.size;
                 }
-                liMess.Add(dic);
+                records.Add(dic);
             }
-            return liMess;
+            return records;
         }
 
-        private List<FilterRule> GetFilterRole
+        private List<FilterRule> GetFilterRules
         {
             get
             {

@@ -294,7 +294,7 @@ namespace ContactsImport.cls
         [JsonProperty("address")]
         public string Address { get; set; }
         [JsonProperty("rel")]
-        public string note { get; set; }
+        public string rel { get; set; }
 
     }
     public class ValuePhone
@@ -326,9 +326,9 @@ namespace ContactsImport.cls
     public class ValueEvent
     {
         [JsonProperty("rel")]
-        private string note { get; set; }
+        private string rel { get; set; }
         [JsonProperty("label")]
-        private string note2 { get; set; }
+        private string label { get; set; }
 
         [JsonProperty("gd$when")]
         private ValueTime time { get; set; }
@@ -339,9 +339,9 @@ namespace ContactsImport.cls
             {
                 // "anniversary" gets a local label. Any other non-blank rel is returned as is,
                 // otherwise the free-text label.
-                if (note == "anniversary") return "週年紀念日";
-                if (!string.IsNullOrWhiteSpace(note)) return note;
-                return note2;
+                if (rel == "anniversary") return "週年紀念日";
+                if (!string.IsNullOrWhiteSpace(rel)) return rel;
+                return label;
             }
         }
 
@@ -360,7 +360,7 @@ namespace ContactsImport.cls
     public class ValueWebSite
     {
         [JsonProperty("rel")]
-        public string note { get; set; }
+        public string rel { get; set; }
         [JsonProperty("href")]
         public string Href { get; set; }
     }
