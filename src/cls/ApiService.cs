@@ -59,7 +59,7 @@ namespace ContactsImport.cls
                 List<string> login = new List<string>(2) { id, pwd };
                 string loginJson = JsonConvert.SerializeObject(login);
                 string authentication = Encryption.RSAEncrypt(loginJson);
-                Uri uri = new Uri(string.Format("{0}api/ContactImportApi?AccountID={1}", WebSite,  authentication)); ;
+                Uri uri = new Uri(string.Format("{0}api/ContactImportApi?AccountID={1}", WebSite,  authentication));
                 HttpResponseMessage resp = httpClient.GetAsync(uri).Result;
                 resp.EnsureSuccessStatusCode();
                 string data = resp.Content.ReadAsStringAsync().Result;

@@ -57,12 +57,12 @@ namespace ContactsImport.cls
                 // opened ends up here as well as one with no sheets.
                 if (sheets.Count == 0)
                 {
-                    return "無資料可匯入或請確認檔案已關閉才可進行匯入"; ;
+                    return "無資料可匯入或請確認檔案已關閉才可進行匯入";
                 }
 
                 if (IsColumnRepeat(sheets[0]))
                 {
-                    return "Excel欄位重複，請整理後再行匯入!!!"; ;
+                    return "Excel欄位重複，請整理後再行匯入!!!";
                 }
 
                 return ""; 
@@ -368,7 +368,7 @@ namespace ContactsImport.cls
                                         {
                                             CellValue val = fe.Evaluate(cs);
                                             if (val.CellType == CellType.String)
-                                                dataRow[_j] = val.StringValue.ToString();
+                                                dataRow[_j] = val.StringValue;
                                             else if (val.CellType == CellType.Numeric)
                                                 dataRow[_j] = val.NumberValue.ToString();
                                             else if (val.CellType == CellType.Boolean)
@@ -421,17 +421,17 @@ namespace ContactsImport.cls
                 if (Phone.Length == 10 && Phone.Substring(0, 2) == "09")
                 {
                     long _p = Convert.ToInt64(Phone);
-                    return _p.ToString("0000-000-000"); ;
+                    return _p.ToString("0000-000-000");
                 }
                 else if (Phone.Length == 12 && Phone.Substring(0, 4) == "8869")
                 {
                     long _p = Convert.ToInt64(Phone);
-                    return _p.ToString("000 000-000-000"); ;
+                    return _p.ToString("000 000-000-000");
                 }
                 else if (Phone.Length == 14 && Phone.Substring(0, 4) == "008869")
                 {
                     long _p = Convert.ToInt64(Phone);
-                    return _p.ToString("00000 000-000-000"); ;
+                    return _p.ToString("00000 000-000-000");
                 }
                 else if (Phone == "")
                 {

@@ -292,9 +292,8 @@ namespace ContactsImport.cls
 
                 AddContact(eMan);
             }
-            catch (Exception ex)
+            catch
             {
-                var msg = ex.Message;
             }
         }
 

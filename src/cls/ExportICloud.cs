@@ -170,8 +170,6 @@ namespace ContactsImport.cls
                                             detail._Mail2 = v.Value;
                                     }
 
-                                    DateTime SetBirthday = detail._ImportDate6;
-                                    string SetBirthdayRemak = detail._ImportRemark6;
                                     // Each imported date takes the first slot still holding
                                     // DateTime.MinValue. Dates beyond the free slots are dropped,
                                     // and a date that fails to parse leaves its slot looking free.
@@ -193,9 +191,8 @@ namespace ContactsImport.cls
                                 else
                                     io.ParserText(strLine);
                             }
-                            catch (Exception fx)
+                            catch
                             {
-                                string msg = fx.ToString();
                             }
                         }
                     }
@@ -394,7 +391,7 @@ namespace ContactsImport.cls
                             // is never taken as the value. The value is the text after the last
                             // ':', but a URL keeps all after the first, its own scheme included.
                             if (v._value.ToUpper().Contains("X-ABLABEL"))
-                                Title = valuetmp[valuetmp.Length - 1].ToString();
+                                Title = valuetmp[valuetmp.Length - 1];
                             else if (v._value.Contains("URL"))
                             {
                                 itemformat = "URL";
@@ -403,7 +400,7 @@ namespace ContactsImport.cls
                             else if (v._value.Contains("X-ABDATE"))
                             {
                                 itemformat = "DATE";
-                                itemValue = valuetmp[valuetmp.Length - 1].ToString();
+                                itemValue = valuetmp[valuetmp.Length - 1];
                             }
                             else if (v._value.Contains("ADR;"))
                             {
@@ -415,7 +412,7 @@ namespace ContactsImport.cls
                                 // "ADR;TYPE=HOME") becomes the title that decides home or work
                                 // below. An X-ABLABEL line that comes later in the same group
                                 // replaces it.
-                                Title = valuetmp[0].ToString();
+                                Title = valuetmp[0];
                                 
                             }
                         }

@@ -35,7 +35,6 @@ namespace ContactsImport.cls
 				_application = new Microsoft.Office.Interop.Outlook.Application();
 				Microsoft.Office.Interop.Outlook.NameSpace ns = _application.GetNamespace("MAPI");
 				ns.Logon("", "", Missing.Value, Missing.Value);
-				ns = null;
 			}
 
 			return _application;

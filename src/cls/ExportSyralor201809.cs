@@ -28,15 +28,6 @@ namespace ContactsImport.cls
             if (!CheckFile(m_filename))
                 return ContactsList;
 
-            List<string> SheetNames = new List<string>
-            {
-                "ID",
-                "姓名",
-                "性別",
-                "住家電話",
-                "行動電話",
-                "收費地址"
-            };
             // FileMode.Open requires the file to exist. The stream stays open until every tab has
             // been parsed.
             using (System.IO.FileStream i = new System.IO.FileStream(m_filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
@@ -45,8 +36,6 @@ namespace ContactsImport.cls
                 List<string> tabnames = GetSheets(wb);
 
                 var Sheet4Items = new List<Models.CarInsurance>();
-
-                var Sheet5Items = new List<Models.CarInsurance>();
 
                 for (int t = 0; t < tabnames.Count; t++)
                 {
