@@ -10,7 +10,7 @@ using Xunit;
 namespace ContactsImport.Tests
 {
     /// <summary>
-    /// Jobs 3 and 13 to 18: the group tree and the list rules, called as the main window calls them.
+    /// The group tree and the list rules, called as the main window calls them.
     /// </summary>
     public class MgrContactTests
     {

@@ -12,8 +12,8 @@ using Xunit;
 namespace ContactsImport.Tests
 {
     /// <summary>
-    /// Jobs 1, 2 and 19 through ApiService, MgrApiInfo and MgrContact against the contacts service
-    /// stand-in, started on a free port.
+    /// The version check, the login and the import through ApiService, MgrApiInfo and MgrContact
+    /// against the contacts service stand-in, started on a free port.
     /// </summary>
     public class ServiceTests : IDisposable
     {
