@@ -291,7 +291,7 @@ namespace ContactsImport.Helper
         {
             foreach (Models.CarInsurance item in items)
             {
-                int vi = 0;
+                int slot = 0;
                 DetailContact contact = GetContact(item.被保人身分證號, ref details);
                 if (string.IsNullOrWhiteSpace(contact._Name))//有其它公司可能沒有
                 {
@@ -301,23 +301,23 @@ namespace ContactsImport.Helper
                 //族意外險始終在第五條
                 if (item.險種別 == "意外險")
                 {
-                    vi = 5;
+                    slot = 5;
                 }
                 else if (contact._ImportDate1 == DateTime.MinValue)
                 {
-                    vi = 1;
+                    slot = 1;
                 }
                 else if (contact._ImportDate2 == DateTime.MinValue)
                 {
-                    vi = 2;
+                    slot = 2;
                 }
                 else if (contact._ImportDate3 == DateTime.MinValue)
                 {
-                    vi = 3;
+                    slot = 3;
                 }
                 else if (contact._ImportDate4 == DateTime.MinValue)
                 {
-                    vi = 4;
+                    slot = 4;
                 }
 
                 // Upper-casing undoes the lowercasing applied on read, so plate abc-1234 with
@@ -331,8 +331,8 @@ namespace ContactsImport.Helper
 
                 // A later accident policy replaces an earlier one in slot 5. Other policies take
                 // the first of slots 1–4 whose date is still DateTime.MinValue. When all four are
-                // taken, vi stays 0 and the policy is not recorded.
-                switch (vi)
+                // taken, slot stays 0 and the policy is not recorded.
+                switch (slot)
                 {
                     case 1:
                         contact._ImportRemark1 = remark;

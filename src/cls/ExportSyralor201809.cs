@@ -449,7 +449,7 @@ namespace ContactsImport.cls
             int ContactField = 0;
             int Case = 1;
             bool IsSearch = false;
-            int Y = 0;
+            int slot = 0;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
                 ICell cell = row.GetCell(m);
@@ -498,26 +498,26 @@ namespace ContactsImport.cls
                     case 4:
                         break;
                     case 5:
-                        if (Y == 0)
+                        if (slot == 0)
                         {
                             if (0 == _detail._ImportDate1.CompareTo(DateTime.MinValue))
                             {
-                                Y = 1;
+                                slot = 1;
                             }
                             else if (0 == _detail._ImportDate2.CompareTo(DateTime.MinValue))
                             {
-                                Y = 2;
+                                slot = 2;
                             }
                             else if (0 == _detail._ImportDate3.CompareTo(DateTime.MinValue))
                             {
-                                Y = 3;
+                                slot = 3;
                             }
                             else if (0 == _detail._ImportDate4.CompareTo(DateTime.MinValue))
                             {
-                                Y = 4;
+                                slot = 4;
                             }
                         }
-                        switch (Y)
+                        switch (slot)
                         {
                             case 1:
                                 _detail._ImportRemark1 = "車牌(" + value + ")";
@@ -536,7 +536,7 @@ namespace ContactsImport.cls
                         }
                         break;
                     case 6:
-                        switch (Y)
+                        switch (slot)
                         {
                             case 1:
                                 _detail._ImportRemark1 += "，保費(" + value + ")元";
@@ -560,7 +560,7 @@ namespace ContactsImport.cls
                         var dt = DateHelper.GetDateFormRepublicEraString(value);
                         if (dt != null)
                         {
-                            switch (Y)
+                            switch (slot)
                             {
                                 case 1:
                                     _detail._ImportDate1 = dt.Value;
@@ -595,30 +595,30 @@ namespace ContactsImport.cls
             // stored.
             foreach (var item in items)
             {
-                int Y = 0;
+                int slot = 0;
                 // A person seen only on the car sheet gets a new contact here.
                 DetailContact _detail = GetContacts(item.被保人身分證號);
                 if (string.IsNullOrWhiteSpace(_detail._Name))
                     _detail._Name = item.被保人姓名;
                 if (0 == _detail._ImportDate1.CompareTo(DateTime.MinValue))
                 {
-                    Y = 1;
+                    slot = 1;
                 }
                 else if (0 == _detail._ImportDate2.CompareTo(DateTime.MinValue))
                 {
-                    Y = 2;
+                    slot = 2;
                 }
                 else if (0 == _detail._ImportDate3.CompareTo(DateTime.MinValue))
                 {
-                    Y = 3;
+                    slot = 3;
                 }
                 else if (0 == _detail._ImportDate4.CompareTo(DateTime.MinValue))
                 {
-                    Y = 4;
+                    slot = 4;
                 }
                 // For example, plate AB-1234 with a total of 4500 gives "車牌(AB-1234)，保費(4500)元".
                 string remark = $"車牌({item.車牌})，保費({item.保費})元";
-                switch (Y)
+                switch (slot)
                 {
                     case 1:
                         _detail._ImportRemark1 = remark;
@@ -753,7 +753,7 @@ namespace ContactsImport.cls
             int ContactField = 0;
             int Case = 1;
             bool IsSearch = false;
-            int Y = 0;
+            int slot = 0;
             for (int m = row.FirstCellNum; m < row.LastCellNum; m++)
             {
                 ICell cell = row.GetCell(m);
@@ -801,19 +801,19 @@ namespace ContactsImport.cls
                         break;
                     case 4:
                         // A row claims slot 5 while that slot's date is unset, and slot 6 after
-                        // it. Y lives for one row, so that row's type, premium and term land in
+                        // it. slot lives for one row, so that row's type, premium and term land in
                         // the same slot. When both slots hold a date, the row's policy is not
                         // stored.
-                        if (Y == 0 && 0 == _detail._ImportDate5.CompareTo(DateTime.MinValue))
+                        if (slot == 0 && 0 == _detail._ImportDate5.CompareTo(DateTime.MinValue))
                         {
-                            Y = 5;
+                            slot = 5;
                         }
-                        else if (Y == 0 && 0 == _detail._ImportDate6.CompareTo(DateTime.MinValue))
+                        else if (slot == 0 && 0 == _detail._ImportDate6.CompareTo(DateTime.MinValue))
                         {
-                            Y = 6;
+                            slot = 6;
                         }
 
-                        switch (Y)
+                        switch (slot)
                         {
                             case 5:
                                 // For example, type X with premium 800 becomes "(X)，保費(800)元". The
@@ -828,7 +828,7 @@ namespace ContactsImport.cls
                         }
                         break;
                     case 5:
-                        switch (Y)
+                        switch (slot)
                         {
                             case 5:
                                 _detail._ImportRemark5 += "，保費(" + value + ")元";
@@ -850,7 +850,7 @@ namespace ContactsImport.cls
                         var dt = DateHelper.GetDateFormRepublicEraString(value);
                         if (dt != null)
                         {
-                            switch (Y)
+                            switch (slot)
                             {
                                 case 5:
                                     _detail._ImportDate5 = dt.Value;
