@@ -19,12 +19,13 @@ namespace ContactsImport.Tests
         public class Policy { public string 姓名 { get; set; } public DateTime 到期日 { get; set; } }
         public class Total { public int 件數 { get; set; } }
 
-        // The texts of the given cells on the workbook's first sheet, which must be "Result".
+        // The texts of the given cells on the workbook's first sheet, which must be "Result", with its formulas calculated.
         static string[] Texts(Stream stream, params string[] cells)
         {
             ExcelWorksheet ws = new ExcelPackage(stream).Workbook.Worksheets[1];
             Assert.Equal("Result", ws.Name);
-            return cells.Select(x => x == "B8" ? ws.Cells[x].Formula.TrimStart('=') : ws.Cells[x].Text).ToArray();
+            ws.Calculate();
+            return cells.Select(x => ws.Cells[x].Text).ToArray();
         }
 
         [Fact]
@@ -50,7 +51,7 @@ namespace ContactsImport.Tests
             dt.Rows.Add("火險", 900);
 
             Assert.Equal(new[] { "項目", "金額", "車險", "1200" }, Texts(EPPlusFactory.ToExcel(dt), "A1", "B1", "A2", "B2"));
-            Assert.Equal(new[] { "標題一", "標題二", "日期：" + DateTime.Now.ToString("yyyy-MM-dd"), "項目", "火險", "合計", "SUM(B5:B7)", "製表：　　　主管：　　　" },
+            Assert.Equal(new[] { "標題一", "標題二", "日期：" + DateTime.Now.ToString("yyyy-MM-dd"), "項目", "火險", "合計", "2600", "製表：　　　主管：　　　" },
                 Texts(EPPlusFactory.ToExcel(new List<string> { "標題一", "標題二" }, dt, new List<string> { "製表", "主管" }, true), "A1", "A2", "B3", "A4", "A7", "A8", "B8", "A9"));
         }
 

@@ -189,7 +189,7 @@ namespace ContactsImport.Helper.EPPlus
                     var GenerateHor = GenerateSequence(i + 1);
                     var range = $"{GenerateHor}{StartRow + 1}:{GenerateHor}{StartRow + dt.Rows.Count}";
                     ws.Cells[range].Style.Numberformat.Format = "#,##0";
-                    ws.Cells[vert, (i + 1)].Formula = $"=SUM({range})";
+                    ws.Cells[vert, (i + 1)].Formula = $"SUM({range})";
                 }
             }
         }
